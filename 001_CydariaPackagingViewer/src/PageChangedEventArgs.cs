@@ -2,6 +2,8 @@ using System;
 
 namespace Cydaria.Packaging.Viewer
 {
+    internal delegate void PageChangedEventHandler(object sender, PageChangedEventArgs e);
+
     internal class PageChangedEventArgs : EventArgs 
     {
         /// <summary>

@@ -645,6 +645,7 @@ namespace Cydaria.Packaging.Viewer
             this
             .Controls.Add(this.mnuMain);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.KeyPreview = true;
             this.MainMenuStrip = this.mnuMain;
             this.Name = "frmMain";
             this.Text = "Package Viewer";

@@ -102,6 +102,10 @@ namespace Cydaria.Packaging.Viewer
         public frmMain()
         {
             InitializeComponent();
+            // Mono first lays out the status strip before its spring label has a width, which
+            // leaves the strip taller than its panel and the status out of sight; setting the
+            // width again lays it out anew.
+            lblStatus.Width = lblStatus.Width;
 
             ApplyOptions();
             // The form starts clean, which strips any " *" from the title.
@@ -829,6 +833,22 @@ namespace Cydaria.Packaging.Viewer
 
                 Cursor = c;
             }
+        }
+
+        /// <summary>
+        /// Extracts the package into a new folder under the temp folder and returns its path.
+        /// </summary>
+        private string LoadPackageFile(string fileName)
+        {
+            DirectoryInfo extractDir = new DirectoryInfo(Path.Combine(Options.TempFolder, Path.GetRandomFileName()));
+            CreateDirectory(extractDir);
+
+            ZippedPackage sp = new ZippedPackage();
+            sp.ProgressChanged += sp_ProgressChanged;
+            sp.OperationChanged += sp_OperationChanged;
+            sp.Extract(fileName, extractDir);
+
+            return extractDir.FullName;
         }
 
         private bool LoadXMLFile(string fileName)
