@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Web;
 
 namespace Cydaria.Packaging.Viewer
 {
@@ -235,6 +236,23 @@ namespace Cydaria.Packaging.Viewer
             {
                 // For example, a jump inside the current file at page 3 gives ".@3:-1".
                 return string.Format("{0}@{1}:{2}", FileName, PageStart, PageEnd);
+            }
+        }
+
+        /// <summary>
+        /// The bookmark and its children as a JSON object: the caption as "data", the file name
+        /// and start page under "attr", and the children's objects under "children".
+        /// </summary>
+        public string JSON
+        {
+            get
+            {
+                StringBuilder json = new StringBuilder();
+                json.AppendFormat("{{\"data\" : {0}, \"attr\" : {{\"file\" : {1}, \"page\" : {2}}}, \"children\" : [",
+                    HttpUtility.JavaScriptStringEncode(Caption, true), HttpUtility.JavaScriptStringEncode(FileName, true), PageStart);
+                json.Append(string.Join(", ", Children.ConvertAll(child => child.JSON)));
+                json.Append("]}");
+                return json.ToString();
             }
         }
 

@@ -52,27 +52,6 @@ namespace Cydaria.Packaging.Viewer
         } 
         #endregion
 
-        #region Project Info
-        private class ProjectInfo
-        {
-            public ProjectInfo()
-            {
-                Title = "";
-                this.System = "WELLATOR";
-                Type = "REPORT";
-                Id = "";
-            }
-
-            public string Title { get; set; }
-
-            public string System { get; set; }
-
-            public string Type { get; set; }
-
-            public string Id { get; set; }
-        }
-        #endregion
-
         #region Fields
         private bool _needsSave = false;
         private string projectFileName = string.Empty;

@@ -894,6 +894,7 @@ namespace PDF_Toolkit
             this.Controls.Add(this.splitContainer1);
             this.Controls.Add(this.mnuMain);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.KeyPreview = true;
             this.MainMenuStrip = this.mnuMain;
             this.Name = "frmMain";
             this.Text = "PDF Toolkit";

@@ -13,6 +13,7 @@ using pdftron.SDF;
 using System.Xml;
 using System.Diagnostics;
 using Cydaria.Packaging;
+using Cydaria.Packaging.Viewer;
 using System.Security.Cryptography;
 using System.Threading;
 
@@ -103,6 +104,10 @@ namespace PDF_Toolkit
         public frmMain()
         {
             InitializeComponent();
+            // Mono first lays out the status strip before its spring label has a width, which
+            // leaves the strip taller than its panel and the status out of sight; setting the
+            // width again lays it out anew.
+            lblStatus.Width = lblStatus.Width;
             // Starts with no project loaded: save, package and both trees stay disabled until a
             // project is created or opened.
             this.ApplyOptions();
@@ -1746,7 +1751,8 @@ namespace PDF_Toolkit
                 // File nodes and bookmark nodes are told apart by their icon index.
                 if (this.sourceNode.ImageIndex == (int)ImageIndex.PDFFileWithText || this.sourceNode.ImageIndex == (int)ImageIndex.PDFFile)
                 {
-                    foreach (TreeNode tn in NewNode.Nodes)
+                    // Adding a node moves it out of NewNode.Nodes, so the loop walks a copy.
+                    foreach (TreeNode tn in new ArrayList(NewNode.Nodes))
                     {
                         DestinationNode.Nodes.Add(tn);
                     }
@@ -1766,7 +1772,7 @@ namespace PDF_Toolkit
                 // A drop outside any node goes under the root.
                 if (this.sourceNode.ImageIndex == (int)ImageIndex.PDFFileWithText || this.sourceNode.ImageIndex == (int)ImageIndex.PDFFile)
                 {
-                    foreach (TreeNode tn in NewNode.Nodes)
+                    foreach (TreeNode tn in new ArrayList(NewNode.Nodes))
                     {
                         treeBookmarks.Nodes[0].Nodes.Add(tn);
                     }
@@ -2071,17 +2077,10 @@ namespace PDF_Toolkit
                     if (_previousWasSplit)
                     {
                         _previousWasSplit = false;
-                        // A split before a file's first page is placed at the page after
-                        // everything merged so far, which is where that file begins if it has not
-                        // been merged yet.
-                        if (lb.PageStart == 1)
-                        {
-                            this._manualSplit.Add(destDoc.GetPageCount() + 1);
-                        }
-                        else
-                        {
-                            _manualSplit.Add(lb.PageStart);
-                        }
+                        // The split goes before the bookmark's page in the merged document. A file
+                        // merged already begins after its startPageRef; any other file begins after
+                        // everything merged so far.
+                        this._manualSplit.Add((docs.ContainsKey(fileName) ? this.startPageRef[fileName] : destDoc.GetPageCount()) + lb.PageStart);
                     }
 
                     if (!docs.ContainsKey(fileName))
@@ -2570,6 +2569,15 @@ namespace PDF_Toolkit
         }
 
         /// <summary>
+        /// Gives Contents.pdf its one blank page, the page that each part's "Back to Contents"
+        /// bookmark opens.
+        /// </summary>
+        private void InsertMarkerPage(PDFDoc doc)
+        {
+            doc.PagePushBack(doc.PageCreate());
+        }
+
+        /// <summary>
         /// Produces all package files in a folder named by Id under Options.TempFolder: the
         /// Id_N.pdf parts, Contents.pdf, a .txt of extracted text per part, the System-Type-Id.xml
         /// index and bookmarktree.json. Returns null and deletes the folder when a page is too
@@ -2782,6 +2790,23 @@ namespace PDF_Toolkit
 
             prgProgress.Value = 0;
             this.Cursor = cursor;
+        }
+
+        /// <summary>
+        /// Writes the folder's files into System-Type-Id.pkg in the output folder, which is made
+        /// if missing.
+        /// </summary>
+        private void Package(DirectoryInfo packageDir)
+        {
+            DirectoryInfo outputDir = new DirectoryInfo(Options.OutputFolder);
+            frmMain.CreateDirectory(outputDir);
+            string packageFileName = Path.Combine(outputDir.FullName, string.Format("{0}-{1}-{2}.pkg", _haProjectInfo.System, _haProjectInfo.Type, _haProjectInfo.Id));
+
+            ZippedPackage sp = new ZippedPackage();
+            sp.ProgressChanged += sp_ProgressChanged;
+            sp.OperationChanged += sp_OperationChanged;
+            sp.Create(packageDir, packageFileName);
+            log("Package written to " + packageFileName);
         }
 
         private void sp_ProgressChanged(object sender, ZippedPackage.TypedEventArgs<double> args)

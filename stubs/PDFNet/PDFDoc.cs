@@ -107,13 +107,13 @@ namespace pdftron.PDF
         }
 
         /// <summary>
-        /// Inserts the pages start to end of source before page insertBefore; a number past the
-        /// last page appends them.
+        /// Inserts the pages start to end of source before page insertBefore; a number that names
+        /// no page, such as the page count of an empty document, appends them.
         /// </summary>
         public void InsertPages(int insertBefore, PDFDoc source, int start, int end, InsertFlag flag)
         {
             List<PageSource> copies = source._pages.GetRange(start - 1, end - start + 1).Select(p => p.Copy()).ToList();
-            _pages.InsertRange(Math.Min(insertBefore - 1, _pages.Count), copies);
+            _pages.InsertRange((insertBefore >= 1 && insertBefore <= _pages.Count) ? insertBefore - 1 : _pages.Count, copies);
         }
 
         /// <summary>

@@ -1,6 +1,9 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using UglyToad.PdfPig.Content;
 using UglyToad.PdfPig.Core;
 using UglyToad.PdfPig.Fonts.Standard14Fonts;
@@ -61,6 +64,34 @@ namespace Cydaria.Tests
             }
 
             builder.Bookmarks = new Bookmarks(outline.Select(m => Node(m, 0)).ToArray());
+            File.WriteAllBytes(path, builder.Build());
+            return path;
+        }
+
+        /// <summary>
+        /// Writes a PDF whose pages each hold an image of random pixels, which no compression
+        /// shrinks, of about the given size.
+        /// </summary>
+        public static string MakeLarge(string path, int pages, int bytesPerPage)
+        {
+            int side = (int)Math.Sqrt(bytesPerPage / 3);
+            Random random = new Random(1);
+            PdfDocumentBuilder builder = new PdfDocumentBuilder();
+            for (int n = 1; n <= pages; n++)
+            {
+                using (Bitmap bitmap = new Bitmap(side, side, PixelFormat.Format24bppRgb))
+                using (MemoryStream png = new MemoryStream())
+                {
+                    BitmapData data = bitmap.LockBits(new Rectangle(0, 0, side, side), ImageLockMode.WriteOnly, bitmap.PixelFormat);
+                    byte[] pixels = new byte[data.Stride * side];
+                    random.NextBytes(pixels);
+                    Marshal.Copy(pixels, 0, data.Scan0, pixels.Length);
+                    bitmap.UnlockBits(data);
+                    bitmap.Save(png, ImageFormat.Png);
+                    builder.AddPage(PageSize.A4).AddPng(png.ToArray(), new PdfRectangle(0, 0, 500, 500));
+                }
+            }
+
             File.WriteAllBytes(path, builder.Build());
             return path;
         }

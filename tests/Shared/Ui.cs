@@ -28,10 +28,13 @@ namespace Cydaria.Tests
             target.GetType().GetProperty(name, Members).SetValue(target, value);
         }
 
+        /// <summary>
+        /// Calls a method by name; a ref argument's new value is left in args.
+        /// </summary>
         public static object Call(object target, string name, params object[] args)
         {
             MethodInfo method = target.GetType().GetMethods(Members).Single(m => m.Name == name && m.GetParameters().Length == args.Length
-                && m.GetParameters().Select((p, i) => args[i] == null || p.ParameterType.IsInstanceOfType(args[i])).All(ok => ok));
+                && m.GetParameters().Select((p, i) => args[i] == null || (p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType).IsInstanceOfType(args[i])).All(ok => ok));
             try
             {
                 return method.Invoke(method.IsStatic ? null : target, args);
@@ -69,7 +72,8 @@ namespace Cydaria.Tests
                     answered.Add(dialog);
                     FieldInfo message = dialog.GetType().GetField("msgbox_text", Members);
                     texts.Add(message != null ? (string)message.GetValue(dialog) : dialog.Text);
-                    (queue.Count > 0 ? queue.Dequeue() : Ok)(dialog);
+                    // The answer runs after this tick, so that a dialog it opens in turn is answered too.
+                    dialog.BeginInvoke(queue.Count > 0 ? queue.Dequeue() : Ok, dialog);
                 }
             };
             timer.Start();
@@ -111,6 +115,21 @@ namespace Cydaria.Tests
                 All<ComboBox>(dialog).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
                 All<Button>(dialog).First(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save").PerformClick();
             };
+        }
+
+        /// <summary>
+        /// A node of one of the form's trees: the root, then the child at each index in turn.
+        /// </summary>
+        public static TreeNode Node(Form form, string tree, params int[] path)
+        {
+            TreeNode node = Get<TreeView>(form, tree).Nodes[0];
+            foreach (int i in path) node = node.Nodes[i];
+            return node;
+        }
+
+        public static string[] Texts(TreeNode node)
+        {
+            return node.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
         }
 
         public static IEnumerable<T> All<T>(Control parent) where T : Control

@@ -93,13 +93,6 @@ namespace Cydaria.Tests
             return main;
         }
 
-        internal static TreeNode Node(frmMain main, string tree, params int[] path)
-        {
-            TreeNode node = Ui.Get<TreeView>(main, tree).Nodes[0];
-            foreach (int i in path) node = node.Nodes[i];
-            return node;
-        }
-
         internal static void DoubleClick(frmMain main, string tree, TreeNode node)
         {
             Ui.Get<TreeView>(main, tree).SelectedNode = node;

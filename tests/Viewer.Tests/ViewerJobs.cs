@@ -38,14 +38,14 @@ namespace Cydaria.Tests
             Assert.Equal(new[] { "Open", "Project Metadata" }, dialogs);
             Assert.Equal("Test Report", metadata.Label);
             Assert.Equal("R7", metadata.Identifier);
-            TreeNode files = Node(main, "treeFiles");
+            TreeNode files = Ui.Node(main, "treeFiles");
             Assert.Equal(new[] { "A.pdf", "B.pdf" }, files.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.Equal(new[] { 1, 0 }, files.Nodes.Cast<TreeNode>().Select(n => n.ImageIndex));
             Assert.Contains("B.pdf has no text in it", Ui.Get<TextBox>(main, "txtLog").Text);
             Assert.Equal(2, Ui.Get<TabControl>(main, "tabs").TabCount);
-            Assert.Equal("Chapter A", Node(main, "treeBookmarks", 0).Text);
-            Assert.Equal("A page 3", Node(main, "treeBookmarks", 0, 0).Text);
-            Assert.Equal("Chapter B", Node(main, "treeBookmarks", 1).Text);
+            Assert.Equal("Chapter A", Ui.Node(main, "treeBookmarks", 0).Text);
+            Assert.Equal("A page 3", Ui.Node(main, "treeBookmarks", 0, 0).Text);
+            Assert.Equal("Chapter B", Ui.Node(main, "treeBookmarks", 1).Text);
         }
 
         [Fact]
@@ -55,20 +55,20 @@ namespace Cydaria.Tests
             ToolStripStatusLabel page = Ui.Get<ToolStripStatusLabel>(main, "lblPage");
             TabControl tabs = Ui.Get<TabControl>(main, "tabs");
 
-            DoubleClick(main, "treeBookmarks", Node(main, "treeBookmarks", 0, 0));
+            DoubleClick(main, "treeBookmarks", Ui.Node(main, "treeBookmarks", 0, 0));
             Assert.Equal("Page 3 of 4", page.Text);
             Assert.Equal("Package Viewer [A.pdf] ", main.Text);
 
-            Ui.Get<TreeView>(main, "treeBookmarks").SelectedNode = Node(main, "treeBookmarks", 1);
+            Ui.Get<TreeView>(main, "treeBookmarks").SelectedNode = Ui.Node(main, "treeBookmarks", 1);
             Ui.Call(main, "treeBookmarks_KeyDown", main, new KeyEventArgs(Keys.Return));
             Assert.Equal("B.pdf", tabs.SelectedTab.Text);
             Assert.Equal("Page 2 of 2", page.Text);
 
             Ui.Click(main, "closeAllTabsToolStripMenuItem_Click");
-            DoubleClick(main, "treeFiles", Node(main, "treeFiles", 0));
+            DoubleClick(main, "treeFiles", Ui.Node(main, "treeFiles", 0));
             Assert.Equal("A.pdf", tabs.SelectedTab.Text);
 
-            var dialogs = Ui.Answering(() => DoubleClick(main, "treeBookmarks", Node(main, "treeBookmarks")));
+            var dialogs = Ui.Answering(() => DoubleClick(main, "treeBookmarks", Ui.Node(main, "treeBookmarks")));
             Assert.Equal(new[] { "Project Metadata" }, dialogs);
         }
 
@@ -90,8 +90,8 @@ namespace Cydaria.Tests
             Ui.Call(main, "tabs_MouseClick", main, new MouseEventArgs(MouseButtons.Middle, 1, header.X + 2, header.Y + 2, 0));
             Assert.Equal(0, tabs.TabCount);
 
-            DoubleClick(main, "treeFiles", Node(main, "treeFiles", 0));
-            DoubleClick(main, "treeFiles", Node(main, "treeFiles", 1));
+            DoubleClick(main, "treeFiles", Ui.Node(main, "treeFiles", 0));
+            DoubleClick(main, "treeFiles", Ui.Node(main, "treeFiles", 1));
             Ui.Click(main, "closeAllTabsToolStripMenuItem_Click");
             Assert.Equal(0, tabs.TabCount);
         }

@@ -11,11 +11,6 @@ namespace Cydaria.Tests
     /// </summary>
     public class ViewerRules : ViewerFixture
     {
-        private static string[] Texts(TreeNode node)
-        {
-            return node.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
-        }
-
         [Fact]
         public void RelativeFilesResolveAgainstTheIndexFolder()
         {
@@ -29,9 +24,9 @@ namespace Cydaria.Tests
 
             Ui.Answering(() => Ui.Call(main, "LoadXMLFile", index));
 
-            Assert.Equal(pdf, Node(main, "treeFiles", 0).Tag);
+            Assert.Equal(pdf, Ui.Node(main, "treeFiles", 0).Tag);
             Assert.Contains("Tried to add " + Path.Combine(folder, "gone.pdf") + " but it didn't exist", Ui.Get<TextBox>(main, "txtLog").Text);
-            TreeNode two = Node(main, "treeBookmarks", 0);
+            TreeNode two = Ui.Node(main, "treeBookmarks", 0);
             Ui.Call(main, "OpenNode", two);
             Assert.Equal(pdf, ((LogicalBookmark)two.Tag).FileName);
             Assert.Equal("Page 2 of 3", Ui.Get<ToolStripStatusLabel>(main, "lblPage").Text);
@@ -50,7 +45,7 @@ namespace Cydaria.Tests
 
             Ui.Answering(() => Ui.Call(main, "LoadXMLFile", index));
 
-            Assert.Equal(new[] { "A.pdf", "C.pdf" }, Texts(Node(main, "treeFiles")).OrderBy(t => t));
+            Assert.Equal(new[] { "A.pdf", "C.pdf" }, Ui.Texts(Ui.Node(main, "treeFiles")).OrderBy(t => t));
             Assert.Equal(2, Ui.Get<TabControl>(main, "tabs").TabCount);
         }
 
@@ -64,7 +59,7 @@ namespace Cydaria.Tests
                 var dialogs = Ui.Answering(() => Ui.Click(main, "openXMLFileToolStripMenuItem_Click"), Ui.ChooseFile(package), Ui.Ok);
 
                 Assert.Equal(new[] { "Open", "Multiple XML Files found in package" }, dialogs);
-                Assert.Empty(Node(main, "treeFiles").Nodes);
+                Assert.Empty(Ui.Node(main, "treeFiles").Nodes);
                 Assert.Contains("Multiple XML Files found in package", Ui.Get<TextBox>(main, "txtLog").Text);
                 main.Dispose();
             }
@@ -86,8 +81,8 @@ namespace Cydaria.Tests
 
             Ui.Answering(() => Ui.Call(main, "LoadXMLFile", index), Ui.Cancel);
 
-            Assert.Equal(new[] { "A.pdf", "B.pdf" }, Texts(Node(main, "treeFiles")));
-            Assert.Equal(new[] { "Chapter A", "Chapter B" }, Texts(Node(main, "treeBookmarks")));
+            Assert.Equal(new[] { "A.pdf", "B.pdf" }, Ui.Texts(Ui.Node(main, "treeFiles")));
+            Assert.Equal(new[] { "Chapter A", "Chapter B" }, Ui.Texts(Ui.Node(main, "treeBookmarks")));
         }
 
         [Fact]
