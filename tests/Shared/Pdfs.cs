@@ -35,9 +35,14 @@ namespace Cydaria.Tests
     /// </summary>
     internal static class Pdfs
     {
+        /// <summary>
+        /// Every folder that a test makes lies here, and goes when the test ends.
+        /// </summary>
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "cydaria-tests");
+
         public static string NewFolder()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "cydaria-tests", Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Root, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return folder;
         }

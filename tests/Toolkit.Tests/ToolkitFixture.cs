@@ -50,6 +50,7 @@ namespace Cydaria.Tests
             Options.TempFolder = _tempFolder;
             Options.OutputFolder = _outputFolder;
             Options.SaveOptions();
+            Directory.Delete(Pdfs.Root, true);
         }
 
         /// <summary>

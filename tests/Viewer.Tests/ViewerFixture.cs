@@ -28,9 +28,11 @@ namespace Cydaria.Tests
         private readonly Options.Orientation _orientation;
         private readonly bool _showLog;
         private readonly string _outputFolder;
+        private readonly string _tempFolder;
 
         /// <summary>
-        /// Each test starts from the default layout, and the user's options come back after it.
+        /// Each test starts from the default layout and extracts into a test folder; the user's
+        /// options come back after it, and the test folders go.
         /// </summary>
         protected ViewerFixture()
         {
@@ -38,8 +40,10 @@ namespace Cydaria.Tests
             _orientation = Options.SelectedOrientation;
             _showLog = Options.ShowLog;
             _outputFolder = Options.OutputFolder;
+            _tempFolder = Options.TempFolder;
             Options.SelectedOrientation = Options.Orientation.Vertical;
             Options.ShowLog = false;
+            Options.TempFolder = Pdfs.NewFolder();
             Options.SaveOptions();
         }
 
@@ -53,7 +57,9 @@ namespace Cydaria.Tests
             Options.SelectedOrientation = _orientation;
             Options.ShowLog = _showLog;
             Options.OutputFolder = _outputFolder;
+            Options.TempFolder = _tempFolder;
             Options.SaveOptions();
+            Directory.Delete(Pdfs.Root, true);
         }
 
         /// <summary>
