@@ -104,6 +104,15 @@ namespace Cydaria.Tests
                 + @"<section title=""-"" />" + Section("Beta &quot;B&quot;", "Beta.pdf", 1) + "</contents>");
         }
 
+        /// <summary>
+        /// Packages the project, answering its dialogs, and returns the package's path.
+        /// </summary>
+        internal string Package(frmMain main, params Action<Form>[] answers)
+        {
+            Ui.Answering(() => Ui.Click(main, "packageForWELLATORToolStripMenuItem_Click"), answers);
+            return Path.Combine(Folder, "output", "WELLATOR-REPORT-R7.pkg");
+        }
+
         internal static System.Xml.XmlElement Xml(string file)
         {
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();

@@ -39,12 +39,6 @@ namespace Cydaria.Tests
             return index.DocumentElement;
         }
 
-        internal string Package(frmMain main, params System.Action<Form>[] answers)
-        {
-            Ui.Answering(() => Ui.Click(main, "packageForWELLATORToolStripMenuItem_Click"), answers);
-            return Path.Combine(Folder, "output", "WELLATOR-REPORT-R7.pkg");
-        }
-
         /// <summary>
         /// Ends a label edit with the text typed, as the tree does.
         /// </summary>

@@ -14,12 +14,6 @@ namespace Cydaria.Tests
     /// </summary>
     public class ToolkitRules : ToolkitFixture
     {
-        private string PackageOf(frmMain main, params System.Action<System.Windows.Forms.Form>[] answers)
-        {
-            Ui.Answering(() => Ui.Click(main, "packageForWELLATORToolStripMenuItem_Click"), answers);
-            return Path.Combine(Folder, "output", "WELLATOR-REPORT-R7.pkg");
-        }
-
         private static string[] Parts(string package)
         {
             XmlDocument index = new XmlDocument();
@@ -50,7 +44,7 @@ namespace Cydaria.Tests
             Pdfs.Make(Path.Combine(Folder, "Alpha.pdf"), "Alpha", 11);
             frmMain main = Open(@"<filerefs /><contents>" + string.Join(@"<section title=""-"" />", Enumerable.Range(1, 11).Select(p => Section("P" + p, "Alpha.pdf", p))) + "</contents>");
 
-            string package = PackageOf(main);
+            string package = Package(main);
 
             Assert.Equal(Enumerable.Range(1, 11).Select(p => "R7_" + p + ".pdf"), Parts(package).Where(n => n != "Contents.pdf"));
             Assert.Equal("Alpha page 10\n", ToolkitJobs.Entry(package, "R7_10.txt"));
@@ -86,7 +80,7 @@ namespace Cydaria.Tests
             Pdfs.Make(Path.Combine(Folder, "Beta.pdf"), "Beta", 3);
             frmMain main = Open(@"<filerefs /><contents>" + Section("A1", "Alpha.pdf", 1) + Section("B1", "Beta.pdf", 1) + @"<section title=""-"" />" + Section("B3", "Beta.pdf", 3) + "</contents>");
 
-            string package = PackageOf(main);
+            string package = Package(main);
 
             Assert.Equal(new[] { "R7_1.pdf", "R7_2.pdf", "Contents.pdf" }, Parts(package));
             Assert.EndsWith("Beta page 1\nBeta page 2\n", ToolkitJobs.Entry(package, "R7_1.txt"));
@@ -99,7 +93,7 @@ namespace Cydaria.Tests
             Pdfs.MakeLarge(Path.Combine(Folder, "Large.pdf"), 3, 2200000);
             frmMain main = Open(@"<filerefs /><contents>" + Section("L1", "Large.pdf", 1) + Section("L3", "Large.pdf", 3) + "</contents>");
 
-            string package = PackageOf(main);
+            string package = Package(main);
 
             Assert.Equal(new[] { "R7_1.pdf", "R7_2.pdf", "Contents.pdf" }, Parts(package));
             using (ZipArchive zip = ZipFile.OpenRead(package))
@@ -117,7 +111,7 @@ namespace Cydaria.Tests
             Pdfs.MakeLarge(Path.Combine(Folder, "Huge.pdf"), 1, 5600000);
             frmMain main = Open(@"<filerefs /><contents>" + Section("H", "Huge.pdf", 1) + "</contents>");
 
-            var message = Ui.Answering(() => PackageOf(main));
+            var message = Ui.Answering(() => Package(main));
 
             Assert.Equal(new[] { "There is a file in the package with a single page greater than 5MB, please refer to the help file for ways to reduce the file size." }, message);
             Assert.Equal("Error producing package, page too large.", main.Status);
@@ -133,7 +127,7 @@ namespace Cydaria.Tests
             Ui.Answering(() => Ui.Click(main, "addFileToolStripMenuItem_Click"), Ui.ChooseFile(Pdfs.Make(Path.Combine(pdfs, "Alpha.pdf"), "Alpha", 2)));
             Ui.Set(main, "NeedsSave", false);
 
-            var messages = Ui.Answering(() => PackageOf(main));
+            var messages = Ui.Answering(() => Package(main));
 
             Assert.Equal("There are no bookmarks present in this package, the PDF files will not be accessible on the website.", messages[0]);
             Assert.Equal(new[] { "Contents.pdf" }, Parts(Path.Combine(Folder, "output", "WELLATOR-REPORT-R7.pkg")));
@@ -146,7 +140,7 @@ namespace Cydaria.Tests
             frmMain main = Open(@"<filerefs /><contents>" + Section("S", "Scan.pdf", 1) + "</contents>");
 
             string package = null;
-            var messages = Ui.Answering(() => package = PackageOf(main));
+            var messages = Ui.Answering(() => package = Package(main));
 
             Assert.Equal(new[] { "None of the PDF files in this package contain OCR'ed text." + System.Environment.NewLine + "You should OCR your documents as required before trying to import them via the PDF Toolkit." }, messages);
             Assert.Equal("", ToolkitJobs.Entry(package, "R7_1.txt"));
