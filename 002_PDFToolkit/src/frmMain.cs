@@ -1860,7 +1860,8 @@ namespace PDF_Toolkit
         /// <summary>
         /// Typing the split caption turns the node into a split marker and drops its assignment.
         /// Any other label becomes the caption of its LogicalBookmark, which is created if missing.
-        /// e.Label holds the new text because Node.Text is updated only after this handler.
+        /// e.Label holds the new text because Node.Text is updated only after this handler; it is
+        /// null when the edit is cancelled or leaves the text unchanged, and the node's text stays.
         /// </summary>
         private void treeBookmarks_AfterLabelEdit(object sender, NodeLabelEditEventArgs e)
         {
@@ -1877,13 +1878,13 @@ namespace PDF_Toolkit
             LogicalBookmark lb = e.Node.Tag as LogicalBookmark;
             if (lb != null)
             {
-                lb.Caption = e.Label;
+                lb.Caption = e.Label ?? e.Node.Text;
                 e.Node.Tag = lb;
             }
             else
             {
                 lb = new LogicalBookmark();
-                lb.Caption = e.Label;
+                lb.Caption = e.Label ?? e.Node.Text;
                 e.Node.Tag = lb;
 
                 e.Node.ImageIndex = (int)ImageIndex.BookmarkUnassigned;
@@ -2129,6 +2130,7 @@ namespace PDF_Toolkit
             if (n.Text == MANUAL_SPLIT_MARKER_CAPTION)
             {
                 this._previousWasSplit = true;
+                newB.Caption = MANUAL_SPLIT_MARKER_CAPTION;
             }
 
             root.Children.Add(newB);

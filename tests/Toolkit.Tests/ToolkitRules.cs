@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml;
 using Cydaria.Packaging.Viewer;
 using PDF_Toolkit;
@@ -85,6 +86,35 @@ namespace Cydaria.Tests
             Assert.Equal(new[] { "R7_1.pdf", "R7_2.pdf", "Contents.pdf" }, Parts(package));
             Assert.EndsWith("Beta page 1\nBeta page 2\n", ToolkitJobs.Entry(package, "R7_1.txt"));
             Assert.Equal("Beta page 3\n", ToolkitJobs.Entry(package, "R7_2.txt"));
+        }
+
+        [Fact]
+        public void CancelledTitleEditKeepsTheCaption()
+        {
+            Pdfs.Make(Path.Combine(Folder, "Beta.pdf"), "Beta", 2);
+            frmMain main = Open(@"<filerefs /><contents>" + Section("Beta Section", "Beta.pdf", 1, Section("Beta Detail", "Beta.pdf", 2)) + "</contents>");
+            TreeNode node = Ui.Node(main, "treeBookmarks", 0);
+            OnNode(main, node, "renameToolStripMenuItem_Click");
+
+            Ui.Call(main, "treeBookmarks_AfterLabelEdit", main, new NodeLabelEditEventArgs(node));
+            node.EndEdit(true);
+            string package = Package(main);
+
+            Assert.Contains("Beta Section|2|R7_1.pdf|1|1; Beta Detail|3|R7_1.pdf|2|2", ToolkitJobs.Sections(ToolkitJobs.Xml(package, "WELLATOR-REPORT-R7.xml")));
+        }
+
+        [Fact]
+        public void InsertedSplitMarkerIsLeftOutOfTheTree()
+        {
+            Pdfs.Make(Path.Combine(Folder, "Alpha.pdf"), "Alpha", 1);
+            Pdfs.Make(Path.Combine(Folder, "Beta.pdf"), "Beta", 1);
+            frmMain main = Open(@"<filerefs /><contents>" + Section("A1", "Alpha.pdf", 1) + Section("B1", "Beta.pdf", 1) + "</contents>");
+            OnNode(main, Ui.Node(main, "treeBookmarks", 0), "insertSplitToolStripMenuItem_Click");
+
+            string package = Package(main);
+
+            Assert.Equal(new[] { "R7_1.pdf", "R7_2.pdf", "Contents.pdf" }, Parts(package));
+            Assert.DoesNotContain("\"data\" : \"\"", ToolkitJobs.Entry(package, "bookmarktree.json"));
         }
 
         [Fact]
