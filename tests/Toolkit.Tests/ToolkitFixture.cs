@@ -11,23 +11,11 @@ namespace Cydaria.Tests
     /// Starts the PDF Toolkit with its temp and output folders in a test folder, and gives it
     /// projects to work on.
     /// </summary>
-    public abstract class ToolkitFixture : IDisposable
+    public abstract class ToolkitFixture : OptionsFixture
     {
-        private readonly Options.Orientation _orientation;
-        private readonly bool _showLog;
-        private readonly string _tempFolder;
-        private readonly string _outputFolder;
-
         protected ToolkitFixture()
         {
-            Options.LoadOptions();
-            _orientation = Options.SelectedOrientation;
-            _showLog = Options.ShowLog;
-            _tempFolder = Options.TempFolder;
-            _outputFolder = Options.OutputFolder;
             Folder = Pdfs.NewFolder();
-            Options.SelectedOrientation = Options.Orientation.Vertical;
-            Options.ShowLog = false;
             Options.TempFolder = Path.Combine(Folder, "temp");
             Options.OutputFolder = Path.Combine(Folder, "output");
             Options.SaveOptions();
@@ -37,21 +25,6 @@ namespace Cydaria.Tests
         /// The test's own folder: its project, its PDFs, the temp and output folders.
         /// </summary>
         protected string Folder { get; private set; }
-
-        public void Dispose()
-        {
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-            {
-                form.Dispose();
-            }
-
-            Options.SelectedOrientation = _orientation;
-            Options.ShowLog = _showLog;
-            Options.TempFolder = _tempFolder;
-            Options.OutputFolder = _outputFolder;
-            Options.SaveOptions();
-            Directory.Delete(Pdfs.Root, true);
-        }
 
         /// <summary>
         /// Starts the program as Program.Main does.

@@ -9,7 +9,7 @@ namespace Cydaria.Tests
     /// <summary>
     /// Starts the Package Viewer and gives it packages to open.
     /// </summary>
-    public abstract class ViewerFixture : System.IDisposable
+    public abstract class ViewerFixture : OptionsFixture
     {
         internal const string Index = @"<?xml version=""1.0""?>
 <documentset title=""Test Report"" system=""WELLATOR"" type=""REPORT"" id=""R7"">
@@ -25,41 +25,13 @@ namespace Cydaria.Tests
   </contents>
 </documentset>";
 
-        private readonly Options.Orientation _orientation;
-        private readonly bool _showLog;
-        private readonly string _outputFolder;
-        private readonly string _tempFolder;
-
         /// <summary>
-        /// Each test starts from the default layout and extracts into a test folder; the user's
-        /// options come back after it, and the test folders go.
+        /// The Viewer extracts into a test folder.
         /// </summary>
         protected ViewerFixture()
         {
-            Options.LoadOptions();
-            _orientation = Options.SelectedOrientation;
-            _showLog = Options.ShowLog;
-            _outputFolder = Options.OutputFolder;
-            _tempFolder = Options.TempFolder;
-            Options.SelectedOrientation = Options.Orientation.Vertical;
-            Options.ShowLog = false;
             Options.TempFolder = Pdfs.NewFolder();
             Options.SaveOptions();
-        }
-
-        public void Dispose()
-        {
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-            {
-                form.Dispose();
-            }
-
-            Options.SelectedOrientation = _orientation;
-            Options.ShowLog = _showLog;
-            Options.OutputFolder = _outputFolder;
-            Options.TempFolder = _tempFolder;
-            Options.SaveOptions();
-            Directory.Delete(Pdfs.Root, true);
         }
 
         /// <summary>
