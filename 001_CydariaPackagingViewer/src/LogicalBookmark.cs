@@ -96,9 +96,12 @@ namespace Cydaria.Packaging.Viewer
                             catch { }
                             try
                             {
-                                // If "F" is missing or its value has no dictionary iterator, the
-                                // call throws into the empty catch below and FileName stays null.
-                                pdftron.SDF.DictIterator it2 = obj.Get("F").Value().GetDictIterator();
+                                // "F" is a plain string or a file specification dictionary. If it
+                                // is missing, the call throws into the empty catch below and
+                                // FileName stays null.
+                                destObj = obj.Get("F").Value();
+                                if (destObj.IsString()) FileName = Encoding.UTF8.GetString(destObj.GetBuffer());
+                                pdftron.SDF.DictIterator it2 = destObj.IsString() ? null : destObj.GetDictIterator();
                                 if (it2 != null)
                                 {
                                     while (it2.HasNext())
@@ -153,7 +156,9 @@ namespace Cydaria.Packaging.Viewer
                             pdftron.SDF.Obj obj = action.GetSDFObj();
                             try
                             {
-                                pdftron.SDF.DictIterator it2 = obj.Get("F").Value().GetDictIterator();
+                                destObj = obj.Get("F").Value();
+                                if (destObj.IsString()) FileName = Encoding.UTF8.GetString(destObj.GetBuffer());
+                                pdftron.SDF.DictIterator it2 = destObj.IsString() ? null : destObj.GetDictIterator();
                                 if (it2 != null)
                                 {
                                     while (it2.HasNext())

@@ -99,6 +99,7 @@ namespace Cydaria.Packaging.Viewer
             this.Controls.Add(_pdfview);
             this.ResumeLayout();
 
+            PDFDoc lockedDoc = null;
             try
             {
                 // The old document is disposed only after the new one is attached, so the viewer
@@ -119,8 +120,9 @@ namespace Cydaria.Packaging.Viewer
                 {
 
                     // Held while the event handlers are attached, text is probed and bookmarks are
-                    // built; it is released after the refresh.
+                    // built; it is released after the refresh, or in finally on an exception.
                     _pdfview.GetDoc().Lock();
+                    lockedDoc = _pdfview.GetDoc();
 
                     _pdfview.SetToolMode(PDFViewCtrl.ToolMode.ZoomRect);
 
@@ -138,9 +140,9 @@ namespace Cydaria.Packaging.Viewer
                     {
                        if(ControlPressed) 
                        {
-                           // Adds the raw wheel delta to the zoom value, for example 120 per notch
-                           // on a standard mouse.
-                           _pdfview.SetZoom(_pdfview.GetZoom() + e.Delta); 
+                           // Each notch of 120 on a standard mouse scales the zoom by a tenth, up
+                           // or down, so it never reaches zero.
+                           _pdfview.SetZoom(_pdfview.GetZoom() * Math.Pow(1.1, e.Delta / 120.0)); 
                        }
                        else
                        {
@@ -175,25 +177,27 @@ namespace Cydaria.Packaging.Viewer
                     
 
                     //textual representation
-                    TextExtractor te = new TextExtractor();
-                    Pages = new string[PageCount];
-
-                    TextExtractor.Line line = new TextExtractor.Line();
-                    HasText = false;
-                    // Stops at the first page whose first text line is non-empty. Only the first
-                    // line of each page is examined, so a page with text further down still counts
-                    // as empty.
-                    for (int ipage = 1; ipage <= PageCount && HasText == false; ipage++)
+                    using (TextExtractor te = new TextExtractor())
                     {
-                        Page page = _pdfdoc.GetPage(ipage);
-                        te.Begin(page);
-                        line = te.GetFirstLine();
-                        if (line.IsValid() && line.ToString() != String.Empty)
+                        Pages = new string[PageCount];
+
+                        TextExtractor.Line line = new TextExtractor.Line();
+                        HasText = false;
+                        // Each page's text goes into Pages. Only the first line of each page is
+                        // examined for HasText, so a page with text further down still counts as
+                        // empty.
+                        for (int ipage = 1; ipage <= PageCount; ipage++)
                         {
-                            HasText = true;
+                            Page page = _pdfdoc.GetPage(ipage);
+                            te.Begin(page);
+                            Pages[ipage - 1] = te.GetAsText();
+                            line = te.GetFirstLine();
+                            if (line.IsValid() && line.ToString() != String.Empty)
+                            {
+                                HasText = true;
+                            }
                         }
                     }
-                    te.Dispose();
 
 
                     // A placeholder root node; only its Children are exposed as the top-level
@@ -210,6 +214,7 @@ namespace Cydaria.Packaging.Viewer
                     _pdfview.ResumeLayout();
                    _pdfview.Refresh();
                    _pdfview.GetDoc().Unlock();
+                   lockedDoc = null;
 
                 }
             }
@@ -222,6 +227,10 @@ namespace Cydaria.Packaging.Viewer
             {
                 if (Log != null) Log(this, new StringEventArgs("Exception loading PDF" + ex.Message));
                
+            }
+            finally
+            {
+                if (lockedDoc != null) lockedDoc.Unlock();
             }
             
         }
@@ -253,13 +262,14 @@ namespace Cydaria.Packaging.Viewer
                 {
                     // For a bookmark with children, this overwrites the end set above with the
                     // first child's start page. The children are then processed, and the last
-                    // child ends one page before the parent's next sibling.
+                    // child ends one page before the parent's next sibling, but not before its
+                    // own start.
                     bms[i].PageEnd = bms[i].Children[0].PageStart; ;
                     AddEndPages(bms[i].Children);
 
                     if (bms.Count > i+1 && bms[i].Children[bms[i].Children.Count - 1].FileName == bms[i + 1].FileName)
                     {
-                        bms[i].Children[bms[i].Children.Count - 1].PageEnd = bms[i + 1].PageStart - 1;
+                        bms[i].Children[bms[i].Children.Count - 1].PageEnd = Math.Max(bms[i + 1].PageStart - 1, bms[i].Children[bms[i].Children.Count - 1].PageStart);
                     }
                 }
             }

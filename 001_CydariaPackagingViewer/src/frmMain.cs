@@ -103,12 +103,12 @@ namespace Cydaria.Packaging.Viewer
 
             if (span.TotalMinutes < 90)
             {
-                return string.Format("{0:0} minutes {1:0.00} seconds", span.Minutes, span.Seconds);
+                return string.Format("{0:0} minutes {1:0.00} seconds", (int)span.TotalMinutes, span.Seconds);
             }
 
             if (span.TotalHours < 25)
             {
-                return string.Format("{0:0} hours {1:0} minutes {2:0.0} seconds", span.Hours, span.Minutes, span.Seconds);
+                return string.Format("{0:0} hours {1:0} minutes {2:0.0} seconds", (int)span.TotalHours, span.Minutes, span.Seconds);
             }
 
             return span.ToString();
@@ -208,6 +208,9 @@ namespace Cydaria.Packaging.Viewer
                     SerializeBookmarkNode(null, documentSet);
 
                     doc.Save(ofd.FileName);
+                    // The flag is cleared only once the file is written; Cancel and a failed save
+                    // keep it.
+                    NeedsSave = false;
                 }
                 catch (Exception er)
                 {
@@ -215,9 +218,6 @@ namespace Cydaria.Packaging.Viewer
                     log(er.ToString());
                 }
             }
-
-            // The flag is cleared whatever happens above, including Cancel and a failed save.
-            NeedsSave = false;
         }
 
         private XmlElement CreateFile(XmlDocument doc, string Name, string Type, string Size, string Date)
@@ -300,8 +300,8 @@ namespace Cydaria.Packaging.Viewer
 
                         // The icon is chosen in this order: an assigned file with a start page
                         // above zero, then the "-" split marker, then a caption that starts with
-                        // the project Id, then unassigned. A caption match counts as assigned even
-                        // with no file.
+                        // the project Id, if any, then unassigned. A caption match counts as
+                        // assigned even with no file.
                         if (!string.IsNullOrEmpty(bm.FileName) && (bm.PageStart > 0))
                         {
                             subNode.ImageIndex = (int)ImageIndex.BookmarkAssigned;
@@ -312,7 +312,7 @@ namespace Cydaria.Packaging.Viewer
                             subNode.ImageIndex = (int)ImageIndex.Split;
                             subNode.SelectedImageIndex = (int)ImageIndex.Split;
                         }
-                        else if(bm.Caption.StartsWith(_haProjectInfo.Id))
+                        else if(!string.IsNullOrEmpty(_haProjectInfo.Id) && bm.Caption.StartsWith(_haProjectInfo.Id))
                         {
                             subNode.ImageIndex = (int)ImageIndex.BookmarkAssigned;
                             subNode.SelectedImageIndex = (int)ImageIndex.BookmarkAssigned;
@@ -374,11 +374,16 @@ namespace Cydaria.Packaging.Viewer
                 }
                 else
                 {
-                    // A node without a bookmark that is not a split is still written as a section,
-                    // so its children are kept.
+                    // A node without a bookmark, such as an unassigned one, is written with its
+                    // text as the title, so its title and children are kept.
                     if (n.Text == MANUAL_SPLIT_MARKER_CAPTION)
                     {
                         subparent.SetAttribute("title", "-");
+                        subparent.SetAttribute("level", n.Level.ToString());
+                    }
+                    else
+                    {
+                        subparent.SetAttribute("title", n.Text);
                         subparent.SetAttribute("level", n.Level.ToString());
                     }
                 }
@@ -447,7 +452,8 @@ namespace Cydaria.Packaging.Viewer
         private DialogResult saveIfRequired(string prompt)
         {
             // Abort is returned when nothing needed saving or no prompt was shown. Callers test
-            // only for Cancel, so Abort means carry on.
+            // only for Cancel, so Abort means carry on. Yes whose save was cancelled or failed
+            // gives Cancel, so the changes are not lost.
             DialogResult result = DialogResult.Abort;
             if (NeedsSave)
             {
@@ -456,6 +462,10 @@ namespace Cydaria.Packaging.Viewer
                     if ((result = MessageBox.Show(this, prompt, "PDF Toolkit", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question)) == DialogResult.Yes)
                     {
                         save();
+                        if (NeedsSave)
+                        {
+                            result = DialogResult.Cancel;
+                        }
                     }
                 }
                 else
@@ -678,8 +688,8 @@ namespace Cydaria.Packaging.Viewer
             }
             else
             {
-                // Without a tab, the file is opened only to check for text. The scan stops at the
-                // first page, numbered from 1, whose first line has text.
+                // Without a tab, the file is opened only to check for text, and closed after. The
+                // scan stops at the first page, numbered from 1, whose first line has text.
                 pdftron.PDF.PDFDoc doc = new pdftron.PDF.PDFDoc(fi.FullName);
                 doc.InitSecurityHandler();
                 pdftron.PDF.TextExtractor te = new pdftron.PDF.TextExtractor();
@@ -711,6 +721,8 @@ namespace Cydaria.Packaging.Viewer
                 }
 
                 te.Dispose();
+                doc.Close();
+                doc.Dispose();
             }
         }
 
@@ -842,13 +854,13 @@ namespace Cydaria.Packaging.Viewer
                 FileInfo fi = new FileInfo(projectFileName);
                 StreamReader sr = fi.OpenText();
                 string fileContents = sr.ReadToEnd();
+                sr.Close();
+                sr.Dispose();
                 // The colon spelling of the stylesheet processing instruction is rewritten to the
                 // hyphenated form before parsing. Under XML namespaces a processing-instruction
                 // target may not contain a colon, so the parser rejects the colon form.
                 fileContents = fileContents.Replace("<?xml:stylesheet", "<?xml-stylesheet");
                 doc.LoadXml(fileContents);
-                sr.Close();
-                sr.Dispose();
 
                 if ((null != doc) && (null != doc.DocumentElement))
                 {
@@ -1064,8 +1076,7 @@ namespace Cydaria.Packaging.Viewer
 
         private void unAssignToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // With a null Tag the node is saved as a bare section with no title or level, unless
-            // its text is the split marker.
+            // With a null Tag the node is saved with its text as the title and no file or pages.
             treeBookmarks.SelectedNode.Tag = null;
             treeBookmarks.SelectedNode.ImageIndex = (int)ImageIndex.BookmarkUnassigned;
             treeBookmarks.SelectedNode.SelectedImageIndex = (int)ImageIndex.BookmarkUnassigned;
@@ -1200,10 +1211,13 @@ namespace Cydaria.Packaging.Viewer
                         }
                         break;
                     case Direction.In:
-                        parent.Nodes.Remove(node);
-                        // The node becomes the last child of its previous sibling.
-                        parent.Nodes[index - 1].Nodes.Add(node);
-                        this.treeBookmarks.SelectedNode = node;
+                        if (index > 0)
+                        {
+                            parent.Nodes.Remove(node);
+                            // The node becomes the last child of its previous sibling.
+                            parent.Nodes[index - 1].Nodes.Add(node);
+                            this.treeBookmarks.SelectedNode = node;
+                        }
                         break;
                 }
 
@@ -1519,14 +1533,18 @@ namespace Cydaria.Packaging.Viewer
 
         private void closeSelectedTabToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            tabs.TabPages.Remove(tabs.SelectedTab);
+            TabPage tabToClose = tabs.SelectedTab;
+            tabs.TabPages.Remove(tabToClose);
+            tabToClose.Dispose();
         }
 
         private void closeAllTabsToolStripMenuItem_Click(object sender, EventArgs e)
         {
             for (int i = (tabs.TabPages.Count - 1); i >= 0; i--)
             {
+                TabPage tabToClose = tabs.TabPages[i];
                 tabs.TabPages.RemoveAt(i);
+                tabToClose.Dispose();
             }
         }
 
@@ -1643,7 +1661,9 @@ namespace Cydaria.Packaging.Viewer
                 {
                     if (tabs.GetTabRect(i).Contains(new Point(e.X, e.Y)))
                     {
+                    TabPage tabToClose = tabs.TabPages[i];
                     tabs.TabPages.RemoveAt(i);
+                    tabToClose.Dispose();
                 }
             }
         }

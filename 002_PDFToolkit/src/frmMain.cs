@@ -380,7 +380,7 @@ namespace PDF_Toolkit
                             tn.ImageIndex = (int)ImageIndex.Split;
                             tn.SelectedImageIndex = (int)ImageIndex.Split;
                         }
-                        else if (lb.Caption.StartsWith(_haProjectInfo.Id))
+                        else if (!string.IsNullOrEmpty(_haProjectInfo.Id) && lb.Caption.StartsWith(_haProjectInfo.Id))
                         {
                             tn.ImageIndex = (int)ImageIndex.BookmarkAssigned;
                             tn.SelectedImageIndex = (int)ImageIndex.BookmarkAssigned;
@@ -431,8 +431,8 @@ namespace PDF_Toolkit
 
                 // Bookmarks
                 el = parent.OwnerDocument.CreateElement("section");
-                // A node with neither a LogicalBookmark nor the split caption is written as a bare
-                // section.
+                // A node without a LogicalBookmark, such as an unassigned one, is written with its
+                // text as the title and no file or pages.
                 if (lb != null)
                 {
                     if (!string.IsNullOrEmpty(lb.Caption))
@@ -456,6 +456,11 @@ namespace PDF_Toolkit
                 else if (n.Text == "-")
                 {
                     el.SetAttribute("title", "-");
+                    el.SetAttribute("level", n.Level.ToString());
+                }
+                else
+                {
+                    el.SetAttribute("title", n.Text);
                     el.SetAttribute("level", n.Level.ToString());
                 }
             }
@@ -531,7 +536,7 @@ namespace PDF_Toolkit
         /// <summary>
         /// Returns Abort when nothing needs saving, otherwise the user's answer. An empty prompt
         /// saves without asking. Callers stop only on Cancel, so No discards the changes and Yes
-        /// saves first.
+        /// saves first; a save that wrote nothing gives Cancel, so the changes are kept.
         /// </summary>
         private DialogResult saveIfRequired(string prompt)
         {
@@ -541,6 +546,10 @@ namespace PDF_Toolkit
                 if (string.IsNullOrEmpty(prompt) || (response = MessageBox.Show(this, prompt, "PDF Toolkit", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question)) == DialogResult.Yes)
                 {
                     this.save();
+                    if (this.NeedsSave)
+                    {
+                        response = DialogResult.Cancel;
+                    }
                 }
             }
 

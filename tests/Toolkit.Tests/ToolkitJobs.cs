@@ -110,13 +110,14 @@ namespace Cydaria.Tests
             string index = Write(@"<filerefs><fileref name=""Alpha.pdf"" /></filerefs><contents>" + Section("Intro", "Alpha.pdf", 1, Section("Detail", "Alpha.pdf", 2)) + "</contents>");
             frmMain main = OpenIndex(index);
             OnNode(main, Ui.Node(main, "treeBookmarks"), "insertSplitToolStripMenuItem_Click");
+            OnNode(main, Ui.Node(main, "treeBookmarks", 0, 0), "unAssignToolStripMenuItem_Click");
 
             Ui.Answering(() => Ui.Click(main, "saveXMLFileToolStripMenuItem_Click"), Ui.ChooseFile(index));
 
             XmlElement fileRef = (XmlElement)Xml(index).SelectSingleNode("filerefs/fileref");
             Assert.Equal("Alpha.pdf|application/pdf|" + new FileInfo(alpha).Length + "|" + File.GetLastWriteTime(alpha).ToString("yyyy-MM-dd"),
                 string.Join("|", new[] { "name", "type", "size", "date" }.Select(fileRef.GetAttribute)));
-            Assert.Equal("Intro|1|Alpha.pdf|1|0; Detail|2|Alpha.pdf|2|0; -|1", Sections(Xml(index)));
+            Assert.Equal("Intro|1|Alpha.pdf|1|0; Detail|2; -|1", Sections(Xml(index)));
             main.Dispose();
 
             main = OpenIndex(index);

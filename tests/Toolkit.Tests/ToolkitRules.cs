@@ -187,5 +187,38 @@ namespace Cydaria.Tests
             Assert.Equal("Error loading XML file, not all attributes are present", messages[1]);
             Assert.False(Ui.Get<System.Windows.Forms.TreeView>(main, "treeFiles").Enabled);
         }
+
+        [Fact]
+        public void OutlineEntriesThatOpenAnotherFileByPlainNameKeepIt()
+        {
+            string beta = Pdfs.Make(Path.Combine(Folder, "Beta.pdf"), "Beta", 3);
+            string links = Pdfs.Make(Path.Combine(Folder, "Links.pdf"), "Links", 1);
+            PdfSharp.Pdf.PdfDocument doc = PdfSharp.Pdf.IO.PdfReader.Open(links, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify);
+            PdfSharp.Pdf.PdfDictionary outlines = new PdfSharp.Pdf.PdfDictionary(doc), previous = null;
+            doc.Internals.AddObject(outlines);
+            foreach (string type in new[] { "/GoToR", "/Launch" })
+            {
+                PdfSharp.Pdf.PdfDictionary action = new PdfSharp.Pdf.PdfDictionary(doc), item = new PdfSharp.Pdf.PdfDictionary(doc);
+                action.Elements["/S"] = new PdfSharp.Pdf.PdfName(type);
+                action.Elements["/F"] = new PdfSharp.Pdf.PdfString("Beta.pdf");
+                action.Elements["/D"] = new PdfSharp.Pdf.PdfArray(doc, new PdfSharp.Pdf.PdfInteger(2), new PdfSharp.Pdf.PdfName("/Fit"));
+                item.Elements["/Title"] = new PdfSharp.Pdf.PdfString(type.Substring(1));
+                item.Elements["/A"] = action;
+                item.Elements["/Parent"] = outlines;
+                doc.Internals.AddObject(item);
+                if (previous != null) previous.Elements["/Next"] = item.Reference;
+                outlines.Elements[previous == null ? "/First" : "/Last"] = item.Reference;
+                previous = item;
+            }
+            doc.Internals.Catalog.Elements["/Outlines"] = outlines.Reference;
+            doc.Save(links);
+            frmMain main = Open("<filerefs /><contents />");
+
+            Ui.Answering(() => Ui.Click(main, "addFileToolStripMenuItem_Click"), Ui.ChooseFile(links));
+
+            TreeNode file = Ui.Node(main, "treeFiles", 0);
+            Assert.Equal(new[] { "GoToR", "Launch" }, Ui.Texts(file));
+            Assert.Equal(new[] { beta + "@3", beta + "@1" }, file.Nodes.Cast<TreeNode>().Select(n => ((LogicalBookmark)n.Tag).FileName + "@" + ((LogicalBookmark)n.Tag).PageStart));
+        }
     }
 }

@@ -102,6 +102,34 @@ namespace Cydaria.Tests
             Assert.Equal(new[] { 2, 4 }, a.Children.Select(b => b.PageEnd));
             Assert.Equal(new[] { 5, 7, -1 }, tab.Bookmarks.Skip(1).Select(b => b.PageEnd));
             Assert.True(tab.HasText);
+            Assert.Contains("Outline page 8", tab.TextualRepresentation);
+        }
+
+        [Fact]
+        public void ControlAndTheWheelScaleTheZoom()
+        {
+            PDFTab tab = new PDFTab();
+            tab.Init(new FileInfo(Pdfs.Make(Path.Combine(Pdfs.NewFolder(), "A.pdf"), "Alpha", 1)));
+            double zoom = tab.PDFView.GetZoom();
+
+            Ui.Call(tab.PDFView, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.ControlKey));
+            Ui.Call(tab.PDFView, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, -120));
+
+            Assert.InRange(tab.PDFView.GetZoom(), zoom * 0.8, zoom * 0.95);
+        }
+
+        [Fact]
+        public void ClosingKeepsUnsavedChangesWhenTheSaveIsCancelled()
+        {
+            frmMain main = Start();
+            Ui.Set(main, "NeedsSave", true);
+
+            var dialogs = Ui.Answering(() => main.Close(), Ui.Answer(DialogResult.Yes), Ui.Cancel);
+
+            Assert.StartsWith("If you close now, changes to your current project will be lost", dialogs[0]);
+            Assert.True(main.Visible);
+            Assert.EndsWith(" *", main.Text);
+            Ui.Set(main, "NeedsSave", false);
         }
 
         [Fact]
