@@ -1759,9 +1759,9 @@ namespace Cydaria.Packaging.Viewer
         private void frmMain_FormClosed(object sender, FormClosedEventArgs e)
         {
             // This runs only once FormClosing has let the close through. PDFNet is shut down
-            // before the extract folder is deleted.
-            pdftron.PDFNet.Terminate();
+            // after the tabs' documents are closed and the extract folder is deleted.
             CleanupTempDirectory();
+            pdftron.PDFNet.Terminate();
         }
 
         private void CleanupTempDirectory()

@@ -142,12 +142,12 @@ namespace PDF_Toolkit
             else if (span.TotalMinutes < 90)
             {
                 return string.Format("{0:0} minutes {1:0.00} seconds",
-                                     span.Minutes, span.Seconds);
+                                     (int)span.TotalMinutes, span.Seconds);
             }
             else if (span.TotalHours < 25)
             {
                 return string.Format("{0:0} hours {1:0} minutes {2:0.0} seconds",
-                                     span.Hours, span.Minutes, span.Seconds);
+                                     (int)span.TotalHours, span.Minutes, span.Seconds);
             }
             else
             {
@@ -794,6 +794,8 @@ namespace PDF_Toolkit
                     tn.ImageIndex = (int)ImageIndex.PDFFile;
                 }
                 txt.Dispose();
+                doc.Close();
+                doc.Dispose();
             }
         }
 
@@ -885,20 +887,22 @@ namespace PDF_Toolkit
                 {
                     // load the xml file into our XML Document
                     XmlDocument doc = new XmlDocument();
-                    this.projectFileName = openFileDialog1.FileName;
-                    FileInfo fi = new FileInfo(this.projectFileName);
+                    FileInfo fi = new FileInfo(openFileDialog1.FileName);
                     var sr = fi.OpenText();
 
                     var sxml = sr.ReadToEnd();
+                    sr.Close();
+                    sr.Dispose();
                     // Namespaces in XML forbid a colon in a processing-instruction target, so the
                     // colon form is rewritten to xml-stylesheet before parsing.
                     sxml = sxml.Replace("<?xml:stylesheet", "<?xml-stylesheet");
                     doc.LoadXml(sxml);
-                    sr.Close();
-                    sr.Dispose();
 
                     if ((doc != null) && (doc.DocumentElement != null))
                     {
+                        // The open project keeps its info unless the new one is taken.
+                        ProjectInfo openProjectInfo = _haProjectInfo;
+                        _haProjectInfo = new ProjectInfo();
                         _haProjectInfo.Title = doc.DocumentElement.GetAttribute("title");
                         // Attributes with the ha prefix are read first and the plain names
                         // otherwise. System, type and id must all end up non-empty.
@@ -925,6 +929,7 @@ namespace PDF_Toolkit
                             {
                                 this._haProjectInfo.Title = frmHp.Label;
                                 this._haProjectInfo.Id = frmHp.Identifier;
+                                this.projectFileName = openFileDialog1.FileName;
 
                                 this.CloseAndRemoveAll();
 
@@ -967,9 +972,14 @@ namespace PDF_Toolkit
                                 this.ToolkitFileLoaded = true;
                                 this.Text = string.Format("PDF Toolkit - {0}", Path.GetFileName(this.projectFileName));
                             }
+                            else
+                            {
+                                _haProjectInfo = openProjectInfo;
+                            }
                         }
                         else
                         {
+                            _haProjectInfo = openProjectInfo;
                             MessageBox.Show(this, "Error loading XML file, not all attributes are present", "PDF Toolkit", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
@@ -1010,8 +1020,11 @@ namespace PDF_Toolkit
                 this._haProjectInfo.Id = frmHp.Identifier;
 
                 this.CloseAndRemoveAll();
-                // save() asks for a file name. Cancelling it writes no project file and leaves
-                // ToolkitFileLoaded unchanged.
+                // The new project has no file yet, so save() asks for a name. Cancelling it writes
+                // no project file and leaves no project open, as Close Toolkit File does.
+                this.projectFileName = string.Empty;
+                this.Text = string.Format("PDF Toolkit");
+                this.ToolkitFileLoaded = false;
                 this.save();
                 this.NeedsSave = false;
             }
@@ -1235,6 +1248,9 @@ namespace PDF_Toolkit
                             }
                             break;
                     }
+
+                    // The file order is saved, so a move marks the project changed.
+                    this.NeedsSave = true;
                 }
             }
         }
@@ -1318,6 +1334,7 @@ namespace PDF_Toolkit
                     this.treeBookmarks.SelectedNode.Expand();
                 }
                 else if (this.treeBookmarks.SelectedNode.Parent.Nodes.Count != this.treeBookmarks.SelectedNode.Index + 1 &&
+                    this.treeBookmarks.SelectedNode.Tag != null && this.treeBookmarks.SelectedNode.Parent.Nodes[this.treeBookmarks.SelectedNode.Index + 1].Tag != null &&
                     ((LogicalBookmark)this.treeBookmarks.SelectedNode.Tag).FileName ==
                     ((LogicalBookmark)this.treeBookmarks.SelectedNode.Parent.Nodes[this.treeBookmarks.SelectedNode.Index + 1].Tag).FileName &&
                     ((LogicalBookmark)this.treeBookmarks.SelectedNode.Tag).PageStart ==
@@ -1335,7 +1352,7 @@ namespace PDF_Toolkit
                         bool added = false;
                         for (int i = this.treeBookmarks.SelectedNode.Index; i < this.treeBookmarks.SelectedNode.Parent.Nodes.Count; i++)
                         {
-                            if (!added && ((this.treeBookmarks.SelectedNode.Parent.Nodes[i].Tag != null && ((LogicalBookmark)this.treeBookmarks.SelectedNode.Parent.Nodes[i].Tag).PageStart != startPage)
+                            if (!added && this.treeBookmarks.SelectedNode.Parent.Nodes[i].Tag != null && (((LogicalBookmark)this.treeBookmarks.SelectedNode.Parent.Nodes[i].Tag).PageStart != startPage
                                 || ((LogicalBookmark)this.treeBookmarks.SelectedNode.Parent.Nodes[i].Tag).FileName != file))
                             {
                                 this.treeBookmarks.SelectedNode.Parent.Nodes.Insert(i, tn);
@@ -1736,14 +1753,18 @@ namespace PDF_Toolkit
 
         private void closeSelectedTabToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.tabs.TabPages.Remove(this.tabs.SelectedTab);
+            TabPage tabToClose = this.tabs.SelectedTab;
+            this.tabs.TabPages.Remove(tabToClose);
+            tabToClose.Dispose();
         }
 
         private void closeAllTabsToolStripMenuItem_Click(object sender, EventArgs e)
         {
             for (int i = this.tabs.TabPages.Count - 1; i >= 0; --i)
             {
+                TabPage tabToClose = this.tabs.TabPages[i];
                 this.tabs.TabPages.RemoveAt(i);
+                tabToClose.Dispose();
             }
         }
 
@@ -1831,7 +1852,9 @@ namespace PDF_Toolkit
                 {
                     if (tabs.GetTabRect(i).Contains(new System.Drawing.Point(e.X, e.Y)))
                     {
+                        TabPage tabToClose = this.tabs.TabPages[i];
                         this.tabs.TabPages.RemoveAt(i);
+                        tabToClose.Dispose();
                     }
                 }
             }
@@ -2306,6 +2329,7 @@ namespace PDF_Toolkit
                 reprocessFile = false;
                 if (!wasManualSplit)
                 {
+                    singlePageDoc.Close();
                     singlePageDoc = new PDFDoc();
                     pdfPageList.Add(destDoc.GetPage(pageNum));
 
@@ -2683,7 +2707,8 @@ namespace PDF_Toolkit
                     }
                     else
                     {
-                        return -1;
+                        // Contents.pdf goes after the parts.
+                        return (f1.Name == f2.Name) ? 0 : ((f1.Name == contentsFileName) ? 1 : -1);
                     }
                 });
 
@@ -2754,6 +2779,8 @@ namespace PDF_Toolkit
             {
                 this.Status = "Error producing package, page too large.";
                 log("Error producing package, page too large.");
+                newContentsDoc.Close();
+                destDoc.Close();
                 _tempDir.Delete(true);
                 return null;
             }
@@ -2842,7 +2869,6 @@ namespace PDF_Toolkit
 
         private void frmMain_FormClosed(object sender, FormClosedEventArgs e)
         {
-            PDFNet.Terminate();
             this.CloseAndRemoveAll();
             if (this.docs != null)
             {
@@ -2853,6 +2879,7 @@ namespace PDF_Toolkit
                 }
                 this.docs = null;
             }
+            PDFNet.Terminate();
         }
 
         private void closeToolkitFileToolStripMenuItem_Click(object sender, EventArgs e)

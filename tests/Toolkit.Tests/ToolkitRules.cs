@@ -47,7 +47,7 @@ namespace Cydaria.Tests
 
             string package = Package(main);
 
-            Assert.Equal(Enumerable.Range(1, 11).Select(p => "R7_" + p + ".pdf"), Parts(package).Where(n => n != "Contents.pdf"));
+            Assert.Equal(Enumerable.Range(1, 11).Select(p => "R7_" + p + ".pdf").Concat(new[] { "Contents.pdf" }), Parts(package));
             Assert.Equal("Alpha page 10\n", ToolkitJobs.Entry(package, "R7_10.txt"));
         }
 
@@ -101,6 +101,21 @@ namespace Cydaria.Tests
             string package = Package(main);
 
             Assert.Contains("Beta Section|2|R7_1.pdf|1|1; Beta Detail|3|R7_1.pdf|2|2", ToolkitJobs.Sections(ToolkitJobs.Xml(package, "WELLATOR-REPORT-R7.xml")));
+        }
+
+        [Fact]
+        public void InsertSplitPassesOverBookmarksWithoutAFile()
+        {
+            Pdfs.Make(Path.Combine(Folder, "Alpha.pdf"), "Alpha", 4);
+            Pdfs.Make(Path.Combine(Folder, "Beta.pdf"), "Beta", 2);
+            frmMain main = Open(@"<filerefs /><contents>" + Section("One", "Alpha.pdf", 1) + Section("Two", "Alpha.pdf", 1) + Section("Loose", "Alpha.pdf", 2) + Section("Three", "Beta.pdf", 2) + "</contents>");
+            TreeNode root = Ui.Node(main, "treeBookmarks");
+            OnNode(main, root.Nodes[2], "unAssignToolStripMenuItem_Click");
+
+            OnNode(main, root.Nodes[2], "insertSplitToolStripMenuItem_Click");
+            Ui.Answering(() => OnNode(main, root.Nodes[0], "insertSplitToolStripMenuItem_Click"), Ui.Answer(DialogResult.Yes));
+
+            Assert.Equal(new[] { "One", "Two", "Loose", "-", "-", "Three" }, Ui.Texts(root));
         }
 
         [Fact]
@@ -186,6 +201,24 @@ namespace Cydaria.Tests
 
             Assert.Equal("Error loading XML file, not all attributes are present", messages[1]);
             Assert.False(Ui.Get<System.Windows.Forms.TreeView>(main, "treeFiles").Enabled);
+        }
+
+        [Fact]
+        public void NewOrOpenCancelledLeavesTheOpenProjectFileAlone()
+        {
+            frmMain main = OpenAlphaBeta();
+            string index = Path.Combine(Folder, "R7.xml"), other = Path.Combine(Folder, "Other.xml"), saved = File.ReadAllText(index);
+            File.WriteAllText(other, @"<documentset title=""Other"" system=""WELLATOR"" type=""REPORT"" id=""R8""><filerefs /><contents /></documentset>");
+
+            Ui.Answering(() => Ui.Click(main, "openXMLFileToolStripMenuItem_Click"), Ui.ChooseFile(other), Ui.Cancel);
+            Ui.Answering(() => Ui.Click(main, "saveXMLFileToolStripMenuItem_Click"), Ui.Cancel);
+
+            Assert.Equal("R8", Xml(other).GetAttribute("id"));
+            Assert.Equal("R7|5", Xml(index).GetAttribute("id") + "|" + Xml(index).SelectNodes("//section").Count);
+            saved = File.ReadAllText(index);
+            Ui.Answering(() => Ui.Click(main, "newXMLFileToolStripMenuItem_Click"), Ui.Answer(DialogResult.No), Ui.Ok, Ui.Cancel);
+            Assert.Equal(saved, File.ReadAllText(index));
+            Assert.False(Ui.Get<TreeView>(main, "treeFiles").Enabled);
         }
 
         [Fact]
