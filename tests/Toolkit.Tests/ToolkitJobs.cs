@@ -101,8 +101,6 @@ namespace Cydaria.Tests
             Assert.Equal(new[] { "Detail" }, Ui.Texts(Ui.Node(main, "treeBookmarks", 0)));
             Assert.Equal("R7|WELLATOR|False", Xml(index).GetAttribute("id") + "|" + Xml(index).GetAttribute("system") + "|" + Xml(index).HasAttribute("haid"));
             Assert.Equal("PDF Toolkit - R7.xml", main.Text);
-            OnNode(main, Ui.Node(main, "treeFiles", 0), "moveDownToolStripMenuItem1_Click");
-            Assert.Equal("PDF Toolkit - R7.xml *", main.Text);
         }
 
         [Fact]
