@@ -207,7 +207,7 @@ namespace Cydaria.Tests
         public void NewOrOpenCancelledLeavesTheOpenProjectFileAlone()
         {
             frmMain main = OpenAlphaBeta();
-            string index = Path.Combine(Folder, "R7.xml"), other = Path.Combine(Folder, "Other.xml"), saved = File.ReadAllText(index);
+            string index = Path.Combine(Folder, "R7.xml"), other = Path.Combine(Folder, "Other.xml");
             File.WriteAllText(other, @"<documentset title=""Other"" system=""WELLATOR"" type=""REPORT"" id=""R8""><filerefs /><contents /></documentset>");
 
             Ui.Answering(() => Ui.Click(main, "openXMLFileToolStripMenuItem_Click"), Ui.ChooseFile(other), Ui.Cancel);
@@ -215,7 +215,7 @@ namespace Cydaria.Tests
 
             Assert.Equal("R8", Xml(other).GetAttribute("id"));
             Assert.Equal("R7|5", Xml(index).GetAttribute("id") + "|" + Xml(index).SelectNodes("//section").Count);
-            saved = File.ReadAllText(index);
+            string saved = File.ReadAllText(index);
             Ui.Answering(() => Ui.Click(main, "newXMLFileToolStripMenuItem_Click"), Ui.Answer(DialogResult.No), Ui.Ok, Ui.Cancel);
             Assert.Equal(saved, File.ReadAllText(index));
             Assert.False(Ui.Get<TreeView>(main, "treeFiles").Enabled);
