@@ -26,6 +26,9 @@ namespace Cydaria.Tests
             _outputFolder = Options.OutputFolder;
             Options.SelectedOrientation = Options.Orientation.Vertical;
             Options.ShowLog = false;
+            // Mono's file dialogs open in the folder they last showed, else on the desktop, and refuse
+            // every path where neither exists; an earlier test's folder is gone by now.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
         }
 
         public void Dispose()
