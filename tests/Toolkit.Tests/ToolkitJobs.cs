@@ -13,7 +13,7 @@ using Xunit;
 namespace Cydaria.Tests
 {
     /// <summary>
-    /// The PDF Toolkit's jobs, T1 to T10, from its start.
+    /// The PDF Toolkit's jobs, from its start.
     /// </summary>
     public class ToolkitJobs : ToolkitFixture
     {
@@ -50,7 +50,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void T1_StartShowsTheReadyWindowWithNoProject()
+        public void StartShowsTheReadyWindowWithNoProject()
         {
             frmMain main = Start();
 
@@ -66,7 +66,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void T2_NewProjectWritesAnEmptyIndex()
+        public void NewProjectWritesAnEmptyIndex()
         {
             frmMain main = Start();
             string index = Path.Combine(Folder, "New.xml");
@@ -86,7 +86,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void T3_OpenProjectShowsFilesAndBookmarksAndSavesPlainNames()
+        public void OpenProjectShowsFilesAndBookmarksAndSavesPlainNames()
         {
             Pdfs.Make(Path.Combine(Folder, "Alpha.pdf"), "Alpha", 4);
             Pdfs.Make(Path.Combine(Folder, "Beta.pdf"), "Beta", 2);
@@ -104,7 +104,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void T4_SaveWritesFilesAndSectionsThatOpenAgain()
+        public void SaveWritesFilesAndSectionsThatOpenAgain()
         {
             string alpha = Pdfs.Make(Path.Combine(Folder, "Alpha.pdf"), "Alpha", 4);
             string index = Write(@"<filerefs><fileref name=""Alpha.pdf"" /></filerefs><contents>" + Section("Intro", "Alpha.pdf", 1, Section("Detail", "Alpha.pdf", 2)) + "</contents>");
@@ -126,7 +126,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void T5_PdfFilesAreAddedWithTheirOutlineMovedShownAndRemoved()
+        public void PdfFilesAreAddedWithTheirOutlineMovedShownAndRemoved()
         {
             string pdfs = Pdfs.NewFolder();
             string alpha = Pdfs.Make(Path.Combine(pdfs, "Alpha.pdf"), "Alpha", 4, true, new Mark("Intro", 1, new Mark("Detail", 2)), new Mark("End", 4));
@@ -158,7 +158,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void T6_BookmarksAreEditedAssignedSplitMovedAndDragged()
+        public void BookmarksAreEditedAssignedSplitMovedAndDragged()
         {
             string pdfs = Pdfs.NewFolder();
             Pdfs.Make(Path.Combine(Folder, "Alpha.pdf"), "Alpha", 4);
@@ -201,7 +201,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void T7_PackageWritesPartsContentsTextIndexAndTree()
+        public void PackageWritesPartsContentsTextIndexAndTree()
         {
             frmMain main = OpenAlphaBeta();
 
@@ -227,7 +227,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void T8_CloseAndExitAskToSaveChanges()
+        public void CloseAndExitAskToSaveChanges()
         {
             frmMain main = OpenAlphaBeta();
             OnNode(main, Ui.Node(main, "treeBookmarks"), "insertSplitToolStripMenuItem_Click");
@@ -248,7 +248,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void T9_OptionsTabsLogAndHelp()
+        public void OptionsTabsLogAndHelp()
         {
             frmMain main = OpenAlphaBeta();
 
@@ -270,7 +270,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void T10_ThePackageOpensInTheViewerAtTheRightPages()
+        public void ThePackageOpensInTheViewerAtTheRightPages()
         {
             string package = Package(OpenAlphaBeta());
 

@@ -7,12 +7,12 @@ using Xunit;
 namespace Cydaria.Tests
 {
     /// <summary>
-    /// The Package Viewer's jobs, V1 to V8, from its start.
+    /// The Package Viewer's jobs, from its start.
     /// </summary>
     public class ViewerJobs : ViewerFixture
     {
         [Fact]
-        public void V1_StartShowsTheReadyWindow()
+        public void StartShowsTheReadyWindow()
         {
             frmMain main = Start();
             SplashScreen splash = Application.OpenForms.OfType<SplashScreen>().Single();
@@ -26,7 +26,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void V2_OpenPackageShowsItsFilesAndBookmarks()
+        public void OpenPackageShowsItsFilesAndBookmarks()
         {
             string package = MakePackage();
             frmMain main = Start();
@@ -49,7 +49,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void V3_BookmarkOpensItsPage()
+        public void BookmarkOpensItsPage()
         {
             frmMain main = Open(MakePackage());
             ToolStripStatusLabel page = Ui.Get<ToolStripStatusLabel>(main, "lblPage");
@@ -73,7 +73,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void V4_TabsCloseAndCycle()
+        public void TabsCloseAndCycle()
         {
             frmMain main = Open(MakePackage());
             TabControl tabs = Ui.Get<TabControl>(main, "tabs");
@@ -97,7 +97,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void V5_OptionsAreStoredAndApplied()
+        public void OptionsAreStoredAndApplied()
         {
             frmMain main = Start();
             Ui.Answering(() => Ui.Click(main, "optionsToolStripMenuItem_Click"), d =>
@@ -120,7 +120,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void V6_LogLabelShowsAndHidesTheStatusLog()
+        public void LogLabelShowsAndHidesTheStatusLog()
         {
             frmMain main = Start();
             SplitContainer log = Ui.Get<SplitContainer>(main, "splitContainer1");
@@ -135,7 +135,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void V7_HelpShowsTheGuideMessageAndTheAboutBox()
+        public void HelpShowsTheGuideMessageAndTheAboutBox()
         {
             frmMain main = Start();
             AboutBox about = null;
@@ -149,7 +149,7 @@ namespace Cydaria.Tests
         }
 
         [Fact]
-        public void V8_ExitDeletesTheExtractedFolderAndEndsTheProgram()
+        public void ExitDeletesTheExtractedFolderAndEndsTheProgram()
         {
             frmMain main = Open(MakePackage());
             DirectoryInfo extracted = Ui.Get<DirectoryInfo>(main, "_tempDirInfo");
