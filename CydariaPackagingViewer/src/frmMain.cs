@@ -26,7 +26,7 @@ namespace Cydaria.Packaging.Viewer
         /// </summary>
         private const string MANUAL_SPLIT_MARKER_CAPTION = "-";
         /// <summary>
-        /// Pixel height of the log panel when shown. The progress handler also uses it as 100.
+        /// Pixel height of the log panel when shown.
         /// </summary>
         private const int LOG_HEIGHT = 100;
         /// <summary>
@@ -378,7 +378,7 @@ namespace Cydaria.Packaging.Viewer
                     // text as the title, so its title and children are kept.
                     if (n.Text == MANUAL_SPLIT_MARKER_CAPTION)
                     {
-                        subparent.SetAttribute("title", "-");
+                        subparent.SetAttribute("title", MANUAL_SPLIT_MARKER_CAPTION);
                         subparent.SetAttribute("level", n.Level.ToString());
                     }
                     else
@@ -1743,9 +1743,8 @@ namespace Cydaria.Packaging.Viewer
             {
                 // Integer division keeps only the whole hundreds of the current value and replaces
                 // the rest with the reported value. For example, Value 237 and args.Value 40 give
-                // 237 / 100 = 2, then 2 * 100 = 200, then 200 + 40 = 240. LOG_HEIGHT serves here
-                // only as the number 100.
-                prgProgress.Value = ((prgProgress.Value / LOG_HEIGHT) * LOG_HEIGHT) + (int)args.Value;
+                // 237 / 100 = 2, then 2 * 100 = 200, then 200 + 40 = 240.
+                prgProgress.Value = ((prgProgress.Value / 100) * 100) + (int)args.Value;
                 prgProgress.Invalidate();
             }
             catch { }// Sometimes this happens if we are on a slightly different thread and the value changed since the last report

@@ -367,15 +367,14 @@ namespace PDF_Toolkit
                         }
                         tn.Tag = lb;
                         // Icon rules: a file plus a start page means assigned. The caption "-"
-                        // marks a split and must match MANUAL_SPLIT_MARKER_CAPTION. A caption
-                        // starting with the Id, as the package title entry does, also counts as
-                        // assigned.
+                        // (MANUAL_SPLIT_MARKER_CAPTION) marks a split. A caption starting with the
+                        // Id, as the package title entry does, also counts as assigned.
                         if (!String.IsNullOrEmpty(lb.FileName) && lb.PageStart > 0)
                         {
                             tn.ImageIndex = (int)ImageIndex.BookmarkAssigned;
                             tn.SelectedImageIndex = (int)ImageIndex.BookmarkAssigned;
                         }
-                        else if (tn.Text == "-")
+                        else if (tn.Text == MANUAL_SPLIT_MARKER_CAPTION)
                         {
                             tn.ImageIndex = (int)ImageIndex.Split;
                             tn.SelectedImageIndex = (int)ImageIndex.Split;
@@ -453,9 +452,9 @@ namespace PDF_Toolkit
                     el.SetAttribute("startpage", lb.PageStart.ToString());
                     el.SetAttribute("endpage", lb.PageEnd.ToString());
                 }
-                else if (n.Text == "-")
+                else if (n.Text == MANUAL_SPLIT_MARKER_CAPTION)
                 {
-                    el.SetAttribute("title", "-");
+                    el.SetAttribute("title", MANUAL_SPLIT_MARKER_CAPTION);
                     el.SetAttribute("level", n.Level.ToString());
                 }
                 else
@@ -2854,7 +2853,7 @@ namespace PDF_Toolkit
                 // Integer division keeps the whole hundreds already on the bar and replaces the
                 // rest with the reported value, so 250 with 30 reported gives 230. Setting a value
                 // outside Minimum..Maximum throws, and the empty catch ignores it.
-                prgProgress.Value = ((prgProgress.Value / LOG_HEIGHT) * LOG_HEIGHT) + ((int)args.Value);
+                prgProgress.Value = ((prgProgress.Value / 100) * 100) + ((int)args.Value);
                 prgProgress.Invalidate();
             }
             catch
