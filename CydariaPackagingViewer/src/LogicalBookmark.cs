@@ -64,8 +64,6 @@ namespace Cydaria.Packaging.Viewer
                                 pdftron.SDF.DictIterator it = obj.Get("D");
                                 while (it.HasNext())
                                 {
-                                    pdftron.SDF.Obj key = it.Key();
-                                    string x = key.GetName();
                                     destObj = it.Value();
                                     if (destObj.IsNumber())
                                     {

@@ -264,7 +264,7 @@ namespace Cydaria.Packaging.Viewer
                     // first child's start page. The children are then processed, and the last
                     // child ends one page before the parent's next sibling, but not before its
                     // own start.
-                    bms[i].PageEnd = bms[i].Children[0].PageStart; ;
+                    bms[i].PageEnd = bms[i].Children[0].PageStart;
                     AddEndPages(bms[i].Children);
 
                     if (bms.Count > i+1 && bms[i].Children[bms[i].Children.Count - 1].FileName == bms[i + 1].FileName)

@@ -516,7 +516,7 @@ namespace Cydaria.Packaging.Viewer
             if (splitContainer2.Orientation != (System.Windows.Forms.Orientation)Options.SelectedOrientation)
             {
                 splitContainer2.Orientation = (System.Windows.Forms.Orientation)Options.SelectedOrientation;
-                splitContainer3.Orientation = (System.Windows.Forms.Orientation)((Options.SelectedOrientation == Options.Orientation.Vertical) ? System.Windows.Forms.Orientation.Horizontal : System.Windows.Forms.Orientation.Vertical);
+                splitContainer3.Orientation = (Options.SelectedOrientation == Options.Orientation.Vertical) ? System.Windows.Forms.Orientation.Horizontal : System.Windows.Forms.Orientation.Vertical;
 
                 if (Options.SelectedOrientation == Options.Orientation.Horizontal)
                 {
@@ -584,7 +584,7 @@ namespace Cydaria.Packaging.Viewer
 
                 if ((node.Tag is LogicalBookmark) && (tag is LogicalBookmark))
                 {
-                    if ((node.Tag as LogicalBookmark).Equals(tag as LogicalBookmark))
+                    if ((node.Tag as LogicalBookmark).Equals(tag))
                     {
                         return node;
                     }
@@ -807,8 +807,7 @@ namespace Cydaria.Packaging.Viewer
             {
                 Cursor c = Cursor;
                 Cursor = Cursors.WaitCursor;
-                string extractPackageRetVal = LoadPackageFile(ofd.FileName);
-                this._tempDirInfo = new DirectoryInfo(extractPackageRetVal);
+                this._tempDirInfo = new DirectoryInfo(LoadPackageFile(ofd.FileName));
                 // Only the top level of the extract folder is searched, and a single index is
                 // loaded only when exactly one .xml is found.
                 FileInfo[] xmlFileInfos = this._tempDirInfo.GetFiles("*.xml", SearchOption.TopDirectoryOnly);

@@ -669,7 +669,7 @@ namespace PDF_Toolkit
                 }
                 else if (tn.Tag is LogicalBookmark && tag is LogicalBookmark)
                 {
-                    if (((LogicalBookmark)tn.Tag).Equals((LogicalBookmark)tag))
+                    if (((LogicalBookmark)tn.Tag).Equals(tag))
                     {
                         return tn;
                     }
@@ -740,7 +740,7 @@ namespace PDF_Toolkit
 
                     if (ptab != null)
                     {
-                        if (ptab.HasText == true)
+                        if (ptab.HasText)
                         {
                             tn.SelectedImageIndex = (int)ImageIndex.PDFFileWithText;
                             tn.ImageIndex = (int)ImageIndex.PDFFileWithText;
@@ -1022,7 +1022,7 @@ namespace PDF_Toolkit
                 // The new project has no file yet, so save() asks for a name. Cancelling it writes
                 // no project file and leaves no project open, as Close Toolkit File does.
                 this.projectFileName = string.Empty;
-                this.Text = string.Format("PDF Toolkit");
+                this.Text = "PDF Toolkit";
                 this.ToolkitFileLoaded = false;
                 this.save();
                 this.NeedsSave = false;
@@ -2132,7 +2132,6 @@ namespace PDF_Toolkit
                             // Last merged page of this file, which SetEndBookmarks uses as the
                             // default end of the file's final bookmark.
                             this.endPageRef[fileName] = destDoc.GetPageCount() + sourceDoc.GetPageCount();
-                            PageIterator iter = destDoc.GetPageIterator();
                             // A blank page is pushed as an anchor and the source pages are
                             // inserted before it; the loop below then finds that last page and
                             // removes it. Example: with 10 pages, the blank becomes page 11, five
@@ -2140,7 +2139,7 @@ namespace PDF_Toolkit
                             // 16 is removed.
                             destDoc.PagePushBack(destDoc.PageCreate());
                             destDoc.InsertPages(destDoc.GetPageCount(), sourceDoc, 1, sourceDoc.GetPageCount(), PDFDoc.InsertFlag.e_none);
-                            iter = destDoc.GetPageIterator();
+                            PageIterator iter = destDoc.GetPageIterator();
                             while (iter.HasNext())
                             {
                                 if (iter.GetPageNumber() == destDoc.GetPageCount())
@@ -2711,8 +2710,6 @@ namespace PDF_Toolkit
                     }
                 });
 
-                int counter = 1;
-
                 foreach (FileInfo fi in fis)
                 {
                     this._postSplitFileRefs.AppendChild(this.CreateFile(this._postSplitXml, fi.Name, "application/pdf", fi.Length.ToString(), fi.LastWriteTime.ToString("yyyy-MM-dd")));
@@ -2743,7 +2740,6 @@ namespace PDF_Toolkit
                         doc1.Close();
                         doc1.Dispose();
                         doc1 = null;
-                        counter++;
                     }
                 }
 
@@ -2887,7 +2883,7 @@ namespace PDF_Toolkit
             if (this.saveIfRequired("If you close now, changes to your current project will be lost, do you want to save your changes?") != DialogResult.Cancel)
             {
                 this.CloseAndRemoveAll();
-                this.Text = string.Format("PDF Toolkit");
+                this.Text = "PDF Toolkit";
                 this.NeedsSave = false;
                 this.ToolkitFileLoaded = false;
             }
