@@ -202,10 +202,10 @@ namespace Cydaria.Packaging.Viewer
 
                     // A placeholder root node; only its Children are exposed as the top-level
                     // bookmark list.
-                    LogicalBookmark firstBookMark = new LogicalBookmark();
-                    AddChildBookmarks(null, firstBookMark);
-                    AddEndPages(firstBookMark.Children);
-                    Bookmarks = firstBookMark.Children;
+                    LogicalBookmark rootBookmark = new LogicalBookmark();
+                    AddChildBookmarks(null, rootBookmark);
+                    AddEndPages(rootBookmark.Children);
+                    Bookmarks = rootBookmark.Children;
 
 
 

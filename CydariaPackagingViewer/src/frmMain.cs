@@ -183,17 +183,17 @@ namespace Cydaria.Packaging.Viewer
 
         private void save()
         {
-            SaveFileDialog ofd = new SaveFileDialog();
-            ofd.FileName = projectFileName;
-            ofd.InitialDirectory = OPEN_FOLDER;
-            ofd.Filter = "XML files (*.XML)|*.xml|" + "All files (*.*)|*.*";
-            ofd.FilterIndex = 1;
-            ofd.RestoreDirectory = true;
-            if (ofd.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
+            SaveFileDialog sfd = new SaveFileDialog();
+            sfd.FileName = projectFileName;
+            sfd.InitialDirectory = OPEN_FOLDER;
+            sfd.Filter = "XML files (*.XML)|*.xml|" + "All files (*.*)|*.*";
+            sfd.FilterIndex = 1;
+            sfd.RestoreDirectory = true;
+            if (sfd.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
             {
                 try
                 {
-                    projectFileName = ofd.FileName;
+                    projectFileName = sfd.FileName;
                     XmlDocument doc = new XmlDocument();
                     XmlElement documentSet = doc.CreateElement("documentset");
                     documentSet.SetAttribute("title", _haProjectInfo.Title);
@@ -207,7 +207,7 @@ namespace Cydaria.Packaging.Viewer
                     SerializeFileRefNode(null, documentSet);
                     SerializeBookmarkNode(null, documentSet);
 
-                    doc.Save(ofd.FileName);
+                    doc.Save(sfd.FileName);
                     // The flag is cleared only once the file is written; Cancel and a failed save
                     // keep it.
                     NeedsSave = false;

@@ -51,7 +51,7 @@ namespace PDF_Toolkit
         /// The 1-based merged page that starts each part after the first, giving Count + 1 parts in
         /// all.
         /// </summary>
-        List<int> _splitLengths = null;
+        List<int> _partStartPages = null;
         DirectoryInfo _tempDir = null;
         XmlDocument _postSplitXml = null;
         XmlElement _postSplitFileRefs = null;
@@ -1646,12 +1646,12 @@ namespace PDF_Toolkit
 
         private bool CloseTab(string fileName)
         {
-            foreach (TabPage tn in this.tabs.TabPages)
+            foreach (TabPage tabPage in this.tabs.TabPages)
             {
-                if (tn.Tag.ToString() == fileName)
+                if (tabPage.Tag.ToString() == fileName)
                 {
-                    this.tabs.TabPages.Remove(tn);
-                    tn.Dispose();
+                    this.tabs.TabPages.Remove(tabPage);
+                    tabPage.Dispose();
                     return true;
                 }
             }
@@ -1769,9 +1769,9 @@ namespace PDF_Toolkit
 
         private void treeBookmarks_DragDrop(object sender, DragEventArgs e)
         {
-            System.Drawing.Point formCoordinates = treeBookmarks.PointToClient(new System.Drawing.Point(e.X, e.Y));
+            System.Drawing.Point dropPoint = treeBookmarks.PointToClient(new System.Drawing.Point(e.X, e.Y));
 
-            TreeNode DestinationNode = treeBookmarks.GetNodeAt(formCoordinates);
+            TreeNode DestinationNode = treeBookmarks.GetNodeAt(dropPoint);
 
             TreeNode NewNode = this.CopyNode(this.sourceNode);
 
@@ -2178,7 +2178,7 @@ namespace PDF_Toolkit
         /// <summary>
         /// Copies the merged tree into root with each bookmark's FileName switched to its part file
         /// and PageStart made a 0-based page within that part. Split markers are left out. This
-        /// needs _splitLengths from SplitFile.
+        /// needs _partStartPages from SplitFile.
         /// </summary>
         private void UpdateFileRefsAfterSplit(ref LogicalBookmark root, LogicalBookmark tree)
         {
@@ -2279,14 +2279,14 @@ namespace PDF_Toolkit
 
         /// <summary>
         /// Cuts the merged document into parts no larger than FILE_LIMIT, and also at every page
-        /// listed in _manualSplit. Each part is saved as Id_N.pdf in _tempDir. _splitLengths
+        /// listed in _manualSplit. Each part is saved as Id_N.pdf in _tempDir. _partStartPages
         /// receives the 1-based merged page that starts each part after the first, and WhichPart
         /// later uses it to map pages to parts. Returns false when a single page on its own exceeds
         /// the limit.
         /// </summary>
         private bool SplitFile(ref PDFDoc destDoc, ref PDFDoc contentsDoc)
         {
-            _splitLengths = new List<int>();
+            _partStartPages = new List<int>();
 
             int fileNum = 1;
             PDFDoc currDoc = null;
@@ -2377,7 +2377,7 @@ namespace PDF_Toolkit
                             pdfPageList.Clear();
                             currDoc.PagePushBack(destDoc.GetPage(pageNum));
                             currDoc.Save(Path.Combine(_tempDir.FullName, FileNameFromPartNumber(fileNum)), SDFDoc.SaveOptions.e_remove_unused);
-                            _splitLengths.Add(pageNum + 1);
+                            _partStartPages.Add(pageNum + 1);
                         }
                     }
                     else
@@ -2386,8 +2386,8 @@ namespace PDF_Toolkit
                         // back off the list, the part is written, and pageNum is stepped back so
                         // the loop visits the same page again as the first page of the next part.
                         // Example: if pages 1–40 fit and page 41 does not, part 1 holds pages
-                        // 1–40, 41 is added to _splitLengths, and part 2 starts at page 41.
-                        _splitLengths.Add(pageNum);
+                        // 1–40, 41 is added to _partStartPages, and part 2 starts at page 41.
+                        _partStartPages.Add(pageNum);
                         // On a manual split the current page was never added to the list, so
                         // nothing is taken back.
                         if (!wasManualSplit)
@@ -2434,31 +2434,31 @@ namespace PDF_Toolkit
 
         /// <summary>
         /// Maps a 0-based page of the merged document to a 0-based part index and a 0-based page
-        /// within that part, changing both in place. _splitLengths holds 1-based start pages, which
-        /// is why 1 is subtracted. Example with _splitLengths {41, 90}: page 10 stays page 10 of
-        /// part 0, page 50 becomes page 10 of part 1, and page 95 is past the last split so it
-        /// becomes page 6 of part 2. Callers add 1 to the part before calling
+        /// within that part, changing both in place. _partStartPages holds 1-based start pages,
+        /// which is why 1 is subtracted. Example with _partStartPages {41, 90}: page 10 stays page
+        /// 10 of part 0, page 50 becomes page 10 of part 1, and page 95 is past the last split so
+        /// it becomes page 6 of part 2. Callers add 1 to the part before calling
         /// FileNameFromPartNumber.
         /// </summary>
         private void WhichPart(ref int page, ref int part)
         {
-            if (_splitLengths == null || _splitLengths.Count == 0 || _splitLengths[0] - 1 > page)
+            if (_partStartPages == null || _partStartPages.Count == 0 || _partStartPages[0] - 1 > page)
             {
                 part = 0;
                 return;
             }
-            else if (page > _splitLengths[_splitLengths.Count - 1] - 1)
+            else if (page > _partStartPages[_partStartPages.Count - 1] - 1)
             {
-                part = _splitLengths.Count;
-                page = page - (_splitLengths[_splitLengths.Count - 1] - 1);
+                part = _partStartPages.Count;
+                page = page - (_partStartPages[_partStartPages.Count - 1] - 1);
                 return;
             }
 
             // This advances part past every split at or before page, so part - 1 is the last split
             // reached. The two early returns above guarantee that part is at least 1 when this
             // line is reached.
-            for (part = 0; (part < _splitLengths.Count) && (_splitLengths[part] - 1 <= page); ++part) { ; }
-            page = page - (_splitLengths[part - 1] - 1);
+            for (part = 0; (part < _partStartPages.Count) && (_partStartPages[part] - 1 <= page); ++part) { ; }
+            page = page - (_partStartPages[part - 1] - 1);
         }
 
         /// <summary>
@@ -2660,9 +2660,9 @@ namespace PDF_Toolkit
 
             if (SplitFile(ref destDoc, ref newContentsDoc))
             {
-                if (_splitLengths.Count > 0)
+                if (_partStartPages.Count > 0)
                 {
-                    log("Project " + _haProjectInfo.Id + " split into " + (_splitLengths.Count + 1) + " segments");
+                    log("Project " + _haProjectInfo.Id + " split into " + (_partStartPages.Count + 1) + " segments");
                 }
 
                 // The first child mirrors the tree's root node and is relabelled "Id : Title".

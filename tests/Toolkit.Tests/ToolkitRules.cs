@@ -26,7 +26,7 @@ namespace Cydaria.Tests
         public void WhichPartMapsMergedPagesToPartsAndPartNames()
         {
             frmMain main = Open("<filerefs /><contents />");
-            typeof(frmMain).GetField("_splitLengths", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(main, new List<int> { 41, 90 });
+            typeof(frmMain).GetField("_partStartPages", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(main, new List<int> { 41, 90 });
 
             var parts = new[] { 0, 10, 40, 50, 89, 95 }.Select(page =>
             {
