@@ -1660,12 +1660,12 @@ namespace Cydaria.Packaging.Viewer
                 {
                     if (tabs.GetTabRect(i).Contains(new Point(e.X, e.Y)))
                     {
-                    TabPage tabToClose = tabs.TabPages[i];
-                    tabs.TabPages.RemoveAt(i);
-                    tabToClose.Dispose();
+                        TabPage tabToClose = tabs.TabPages[i];
+                        tabs.TabPages.RemoveAt(i);
+                        tabToClose.Dispose();
+                    }
                 }
             }
-        }
         }
 
         private void treeFiles_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
