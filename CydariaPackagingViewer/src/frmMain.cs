@@ -374,18 +374,10 @@ namespace Cydaria.Packaging.Viewer
                 }
                 else
                 {
-                    // A node without a bookmark, such as an unassigned one, is written with its
-                    // text as the title, so its title and children are kept.
-                    if (n.Text == MANUAL_SPLIT_MARKER_CAPTION)
-                    {
-                        subparent.SetAttribute("title", MANUAL_SPLIT_MARKER_CAPTION);
-                        subparent.SetAttribute("level", n.Level.ToString());
-                    }
-                    else
-                    {
-                        subparent.SetAttribute("title", n.Text);
-                        subparent.SetAttribute("level", n.Level.ToString());
-                    }
+                    // A node without a bookmark, such as a split marker or an unassigned one, is
+                    // written with its text as the title, so its title and children are kept.
+                    subparent.SetAttribute("title", n.Text);
+                    subparent.SetAttribute("level", n.Level.ToString());
                 }
             }
 

@@ -430,8 +430,8 @@ namespace PDF_Toolkit
 
                 // Bookmarks
                 el = parent.OwnerDocument.CreateElement("section");
-                // A node without a LogicalBookmark, such as an unassigned one, is written with its
-                // text as the title and no file or pages.
+                // A node without a LogicalBookmark, such as a split marker or an unassigned one, is
+                // written with its text as the title and no file or pages.
                 if (lb != null)
                 {
                     if (!string.IsNullOrEmpty(lb.Caption))
@@ -451,11 +451,6 @@ namespace PDF_Toolkit
                     }
                     el.SetAttribute("startpage", lb.PageStart.ToString());
                     el.SetAttribute("endpage", lb.PageEnd.ToString());
-                }
-                else if (n.Text == MANUAL_SPLIT_MARKER_CAPTION)
-                {
-                    el.SetAttribute("title", MANUAL_SPLIT_MARKER_CAPTION);
-                    el.SetAttribute("level", n.Level.ToString());
                 }
                 else
                 {
