@@ -2637,8 +2637,9 @@ namespace PDF_Toolkit
             PDFDoc newContentsDoc = new PDFDoc();
             this.InsertMarkerPage(newContentsDoc);
 
-            // PDFDocs from an earlier run are closed, and docs and _manualSplit start empty,
-            // because AddAllFilesToFile uses docs to tell which files are already merged.
+            // PDFDocs from an earlier run are closed, docs and _manualSplit start empty and
+            // _previousWasSplit is cleared, because AddAllFilesToFile uses docs to tell which
+            // files are already merged, and a split marker that ends the tree leaves the flag set.
             if (docs != null)
             {
                 foreach (var pair in this.docs)
@@ -2650,6 +2651,7 @@ namespace PDF_Toolkit
             }
             this.docs = new Dictionary<string, PDFDoc>();
             this._manualSplit = new List<int>();
+            this._previousWasSplit = false;
 
             this.AddAllFilesToFile(ref destDoc, null, ref this._root);
 

@@ -89,6 +89,20 @@ namespace Cydaria.Tests
         }
 
         [Fact]
+        public void SplitMarkerThatEndsTheTreeLeavesTheNextPackagingWhole()
+        {
+            Pdfs.Make(Path.Combine(Folder, "Alpha.pdf"), "Alpha", 4);
+            Pdfs.Make(Path.Combine(Folder, "Beta.pdf"), "Beta", 3);
+            frmMain main = Open(@"<filerefs /><contents>" + Section("Alpha Start", "Alpha.pdf", 1) + Section("Beta Part", "Beta.pdf", 1) + @"<section title=""-"" /></contents>");
+            Package(main);
+
+            string package = Package(main);
+
+            Assert.Equal(new[] { "R7_1.pdf", "Contents.pdf" }, Parts(package));
+            Assert.Equal("Alpha page 1\nAlpha page 2\nAlpha page 3\nAlpha page 4\nBeta page 1\nBeta page 2\nBeta page 3\n", ToolkitJobs.Entry(package, "R7_1.txt"));
+        }
+
+        [Fact]
         public void CancelledTitleEditKeepsTheCaption()
         {
             Pdfs.Make(Path.Combine(Folder, "Beta.pdf"), "Beta", 2);
